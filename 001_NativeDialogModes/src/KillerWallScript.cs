@@ -20,11 +20,8 @@ public class KillerWallScript : ObsticleScript
 /// <summary>
 /// Payload for SlowDown messages. slowDownStrength is expected to be in the 0–1 range.
 /// </summary>
-public struct SlowEffects
+public partial struct SlowEffects
 {
-    public float slowDownStrength;
-    public float slowDuration;
-    public GameObject obsticle;
     public SlowEffects(float _strng, float _duration, GameObject _obsticle)
     {
         slowDownStrength = _strng;

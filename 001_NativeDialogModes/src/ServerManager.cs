@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SystemMessaging;
+using static SystemMessaging;
 using UnityEngine;
 using Parse;
 using Facebook;

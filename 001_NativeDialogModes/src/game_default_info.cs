@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 [Serializable]
-public struct SlowEffects{
+public partial struct SlowEffects{
 	public float slowDuration;
 	public float slowDownStrength;
 	public GameObject obsticle;

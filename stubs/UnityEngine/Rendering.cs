@@ -1,0 +1,231 @@
+// Stand-in for the game engine (UnityEngine): cameras, renderers, text, animation state, sound and
+// particles as plain placeholders. Nothing is drawn or heard; sounds played and stopped are printed.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Texture : Object { }
+    public class Texture2D : Texture { }
+    public class Sprite : Object { }
+
+    public class Material
+    {
+        public Texture mainTexture;
+        public int renderQueue = 2000;
+        readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+        public void SetTextureOffset(string propertyName, Vector2 offset) => offsets[propertyName] = offset;
+        public Vector2 GetTextureOffset(string propertyName) => offsets.TryGetValue(propertyName, out var v) ? v : Vector2.zero;
+        internal Material Copy()
+        {
+            var m = new Material { mainTexture = mainTexture, renderQueue = renderQueue };
+            foreach (var kv in offsets) m.offsets[kv.Key] = kv.Value;
+            return m;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public Material material { get; set; } = new Material();
+        public bool isVisible { get; private set; }
+        internal override Component CloneFor(GameObject owner)
+        {
+            var r = (Renderer)base.CloneFor(owner);
+            r.material = material.Copy();
+            r.isVisible = false;
+            return r;
+        }
+
+        /// <summary>Visible while enabled and its position lies inside the main camera's view.</summary>
+        internal static void UpdateVisibility()
+        {
+            Camera cam = Camera.main;
+            if (cam == null) return;
+            Vector3 c = cam.transform.position;
+            float h = cam.orthographicSize, w = h * cam.aspect;
+            foreach (var r in Engine.Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Renderer>()).ToList())
+            {
+                if (r.destroyed) continue;
+                Vector3 p = r.transform.position;
+                bool visible = r.enabled && Math.Abs(p.x - c.x) <= w && Math.Abs(p.y - c.y) <= h;
+                if (visible == r.isVisible) continue;
+                r.isVisible = visible;
+                Engine.Message(r.gameObject, visible ? "OnBecameVisible" : "OnBecameInvisible", null);
+            }
+        }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class TextMesh : Component
+    {
+        public string text = string.Empty;
+        public Color color = Color.white;
+        public float characterSize = 1f;
+    }
+
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5f;
+        public float aspect => (float)Screen.width / Screen.height;
+
+        /// <summary>The enabled camera tagged MainCamera, or null.</summary>
+        public static Camera main => Engine.Scene.Where(g => g.activeInHierarchy && g.tag == "MainCamera")
+            .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        public static Camera mainCamera => main;
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 c = transform.position;
+            float h = orthographicSize, w = h * aspect;
+            var origin = new Vector3(c.x + (position.x / Screen.width * 2 - 1) * w, c.y + (position.y / Screen.height * 2 - 1) * h, c.z);
+            return new Ray(origin, Vector3.forward);
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width => 1280;
+        public static int height => 720;
+    }
+
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+    public class AnimationState
+    {
+        public string name;
+        public float speed = 1f;
+        public float normalizedTime;
+        public float length = 1f;
+        public WrapMode wrapMode = WrapMode.Default;
+        internal bool playing;
+        public float time { get => normalizedTime * length; set => normalizedTime = value / length; }
+    }
+
+    /// <summary>Clip states by name; clips are blank placeholders that move no object and fire no event.</summary>
+    public class Animation : Behaviour
+    {
+        Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+
+        public AnimationState this[string clipName]
+        {
+            get
+            {
+                if (!states.TryGetValue(clipName, out var s)) states[clipName] = s = new AnimationState { name = clipName };
+                return s;
+            }
+        }
+
+        public bool isPlaying => states.Values.Any(s => s.playing);
+        public bool IsPlaying(string clipName) => states.TryGetValue(clipName, out var s) && s.playing;
+        public bool Play() => Play(states.Keys.FirstOrDefault() ?? name);
+        public bool Play(string clipName)
+        {
+            foreach (var other in states.Values) other.playing = false;
+            var s = this[clipName];
+            if (s.speed > 0 && s.normalizedTime >= 1f) s.normalizedTime = 0f;
+            if (s.speed < 0 && s.normalizedTime <= 0f) s.normalizedTime = 1f;
+            s.playing = true;
+            return true;
+        }
+        public void Stop()
+        {
+            foreach (var s in states.Values) { s.playing = false; s.normalizedTime = 0f; }
+        }
+        public void Sample() { }
+
+        internal void Advance(float dt)
+        {
+            foreach (var s in states.Values.Where(s => s.playing && s.speed != 0))
+            {
+                s.normalizedTime += dt * s.speed / s.length;
+                if (s.normalizedTime >= 0f && s.normalizedTime <= 1f) continue;
+                if (s.wrapMode == WrapMode.Loop) s.normalizedTime -= (float)Math.Floor(s.normalizedTime);
+                else { s.normalizedTime = Mathf.Clamp01(s.normalizedTime); s.playing = false; }
+            }
+        }
+
+        internal override Component CloneFor(GameObject owner)
+        {
+            var a = (Animation)base.CloneFor(owner);
+            a.states = states.ToDictionary(kv => kv.Key, kv => (AnimationState)kv.Value.MemberwiseCloneState());
+            return a;
+        }
+    }
+
+    static class AnimationStateCopy
+    {
+        internal static AnimationState MemberwiseCloneState(this AnimationState s) =>
+            new AnimationState { name = s.name, speed = s.speed, normalizedTime = s.normalizedTime, length = s.length, wrapMode = s.wrapMode, playing = s.playing };
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string state;
+        public bool IsName(string name) => state == name;
+    }
+
+    /// <summary>Keeps the parameters and the current state; a played state stays current for 1 s.</summary>
+    public class Animator : Behaviour
+    {
+        string state = string.Empty;
+        float stateTime;
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        public void Play(string stateName) => Play(stateName, 0, 0f);
+        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            state = stateName;
+            stateTime = normalizedTime;
+        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public void SetTrigger(string name) => parameters[name] = "trigger";
+
+        internal void Advance(float dt)
+        {
+            if (state.Length == 0) return;
+            stateTime += dt;
+            if (stateTime >= 1f) state = string.Empty;
+        }
+
+        internal override Component CloneFor(GameObject owner)
+        {
+            var a = (Animator)base.CloneFor(owner);
+            a.parameters = new Dictionary<string, object>(parameters);
+            return a;
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool mute;
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; Engine.Print("sound played: " + name); }
+        public void Stop() { isPlaying = false; Engine.Print("sound stopped: " + name); }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public bool isStopped => !isPlaying;
+        public int emitted { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+        public void Emit(int count) => emitted += count;
+    }
+}
