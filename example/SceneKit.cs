@@ -29,6 +29,21 @@ public static class SceneKit
         return go;
     }
 
+    public static BoxCollider2D Trigger(GameObject go, Vector2 center, Vector2 size)
+    {
+        var box = go.AddComponent<BoxCollider2D>();
+        box.center = center;
+        box.size = size;
+        box.isTrigger = true;
+        return box;
+    }
+
+    public static ParticleSystem Particle(string name, Transform parent) => Obj(name, 0, 0, 0, parent).AddComponent<ParticleSystem>();
+
+    /// <summary>Sets a serialized private field, as the scene file does.</summary>
+    public static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+
     public static GameObject Sound(string name)
     {
         var go = Obj(name);

@@ -45,7 +45,10 @@ namespace Parse
         {
             DateTime d => new JsonObject { ["__type"] = "Date", ["iso"] = d.ToUniversalTime().ToString("o", CultureInfo.InvariantCulture) },
             null => null,
-            _ => JsonValue.Create(value)
+            string str => JsonValue.Create(str),
+            bool b => JsonValue.Create(b),
+            double or float => JsonValue.Create(Convert.ToDouble(value, CultureInfo.InvariantCulture)),
+            _ => JsonValue.Create(Convert.ToInt64(value, CultureInfo.InvariantCulture))
         };
 
         internal static List<Dictionary<string, object>> All(string className)
