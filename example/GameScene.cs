@@ -23,10 +23,10 @@ public static class GameScene
         MessageBox();
         Engine.RegisterPrefab("ParseInitializeBehaviour", Obj("ParseInitializeBehaviour"));
 
-        var start = Floor("TEREN POCETAK", 40, FloorScript.TypeOfSet.Regular, 0, 0, 0);
+        var start = Floor("TEREN POCETAK", 60, FloorScript.TypeOfSet.Regular, 0, 0, 0);
         start.transform.position = new Vector3(-18, 0, 0);
         var markers = Obj("spawn markers", 0, 0, 0, start.transform);
-        foreach (float x in new[] { 10f, 22f, 34f })
+        foreach (float x in new[] { 12f, 24f, 36f, 48f })
         {
             var marker = Obj("marker", x, 1, 0, Obj("marker holder", 0, 0, 0, markers.transform).transform);
             marker.tag = "Floor";
@@ -167,6 +167,7 @@ public static class GameScene
         character.strikeForce = new Vector2(1200, 0);
         character.dieForce = new Vector2(-200, 400);
         character.dieTorque = 50;
+        character.kickTime = character.kickTimeAir = 0.5f;
         player.AddComponent<Platformer2DUserControl>();
         var score = player.AddComponent<ScoreManager>();
         score.friends = new Sprite { name = "friends" };
@@ -190,7 +191,9 @@ public static class GameScene
         var bar = Obj("Interfejs_2", 0, 4, 0, ui.transform);
         bar.AddComponent<Animation>();
         for (int i = 1; i <= 3; i++) Obj("friendDot" + i, 0, 0, 0, bar.transform).AddComponent<SpriteRenderer>().enabled = false;
-        Text("SkipText", 0, 0, 0, ui.transform, "SKIP").GetComponent<MeshRenderer>().enabled = false;
+        var skip = Text("SkipText", 0, 0, 0, ui.transform, "SKIP");
+        skip.GetComponent<MeshRenderer>().enabled = false;
+        skip.AddComponent<SetRenderQueue>().renderQueue = 3100;
         Text("pricaText", 0, 0, 0, ui.transform, "").GetComponent<MeshRenderer>().enabled = false;
         Obj("Gornji interfejs", 0, 4, 0, ui.transform).AddComponent<Animation>();
         Obj("Donji interfejs", 0, -4, 0, ui.transform).AddComponent<Animation>();
@@ -201,26 +204,27 @@ public static class GameScene
         Obj("FloorPool");
     }
 
-    /// <summary>The hint zones on the start piece, in the order the runner meets them.</summary>
+    /// <summary>The hint zones on the start piece, in the order the runner meets them. They reach high
+    /// up, since a jump here never comes down: bodies have no gravity.</summary>
     static void Tutorial()
     {
         var tutorial = Obj("aTutorial");
-        var colour = Zone(tutorial, "colour zone", -12).AddComponent<ChangePlayerColorScript>();
+        var colour = Zone(tutorial, "colour zone", 14).AddComponent<ChangePlayerColorScript>();
         colour.newColor = new Color(0.6f, 0.8f, 1f);
-        var jump = Zone(tutorial, "jump zone", -8).AddComponent<jumpTriggerScript>();
+        var jump = Zone(tutorial, "jump zone", 20).AddComponent<jumpTriggerScript>();
         jump.textToWrite = "Swipe up to jump";
-        Zone(tutorial, "stop zone", -6).AddComponent<StopTimeZeroScript>();
-        var slide = Zone(tutorial, "slide zone", 0).AddComponent<slideTriggerScript>();
+        Zone(tutorial, "stop zone", 22).AddComponent<StopTimeZeroScript>();
+        var slide = Zone(tutorial, "slide zone", 30).AddComponent<slideTriggerScript>();
         slide.textToWrite = "Swipe down to slide";
-        var kick = Zone(tutorial, "kick zone", 8).AddComponent<kickTriggerScript>();
+        var kick = Zone(tutorial, "kick zone", 38).AddComponent<kickTriggerScript>();
         kick.textToWrite = "Swipe right to dash";
-        Zone(tutorial, "end zone", 16).AddComponent<endTriggerScript>();
+        Zone(tutorial, "end zone", 46).AddComponent<endTriggerScript>();
     }
 
     static GameObject Zone(GameObject tutorial, string name, float x)
     {
-        var zone = Obj(name, x, 1.5f, 0, tutorial.transform);
-        Trigger(zone, Vector2.zero, new Vector2(0.5f, 3));
+        var zone = Obj(name, x, 0, 0, tutorial.transform);
+        Trigger(zone, Vector2.zero, new Vector2(0.5f, 400));
         return zone;
     }
 

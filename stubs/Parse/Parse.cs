@@ -22,11 +22,12 @@ namespace Parse
         static void EnsureLoaded()
         {
             if (classes != null && loadedFrom == FilePath) return;
+            var read = new Dictionary<string, List<Dictionary<string, object>>>();
+            if (File.Exists(FilePath))
+                foreach (var cls in JsonNode.Parse(File.ReadAllText(FilePath)).AsObject())
+                    read[cls.Key] = cls.Value.AsArray().Select(o => o.AsObject().ToDictionary(p => p.Key, p => FromJson(p.Value))).ToList();
+            classes = read;
             loadedFrom = FilePath;
-            classes = new Dictionary<string, List<Dictionary<string, object>>>();
-            if (!File.Exists(loadedFrom)) return;
-            foreach (var cls in JsonNode.Parse(File.ReadAllText(loadedFrom)).AsObject())
-                classes[cls.Key] = cls.Value.AsArray().Select(o => o.AsObject().ToDictionary(p => p.Key, p => FromJson(p.Value))).ToList();
         }
 
         static object FromJson(JsonNode node)
