@@ -26,6 +26,7 @@ namespace Parse
             if (File.Exists(FilePath))
                 foreach (var cls in JsonNode.Parse(File.ReadAllText(FilePath)).AsObject())
                     read[cls.Key] = cls.Value.AsArray().Select(o => o.AsObject().ToDictionary(p => p.Key, p => FromJson(p.Value))).ToList();
+            foreach (var row in read.Values.SelectMany(rows => rows)) row.TryAdd("objectId", NewId());
             classes = read;
             loadedFrom = FilePath;
         }
@@ -52,6 +53,8 @@ namespace Parse
             _ => JsonValue.Create(Convert.ToInt64(value, CultureInfo.InvariantCulture))
         };
 
+        static string NewId() => Guid.NewGuid().ToString("N").Substring(0, 10);
+
         internal static List<Dictionary<string, object>> All(string className)
         {
             lock (gate)
@@ -68,7 +71,7 @@ namespace Parse
                 EnsureLoaded();
                 if (!classes.TryGetValue(className, out var rows)) classes[className] = rows = new List<Dictionary<string, object>>();
                 var row = new Dictionary<string, object>(values);
-                row["objectId"] = objectId ??= Guid.NewGuid().ToString("N").Substring(0, 10);
+                row["objectId"] = objectId ??= NewId();
                 int at = rows.FindIndex(r => (string)r["objectId"] == objectId);
                 if (at >= 0) rows[at] = row; else rows.Add(row);
                 var json = new JsonObject();
