@@ -1,6 +1,8 @@
 // Level 1 "GameScene": placeholder objects named as the scripts look them up, with the components
 // and inspector fields they use. The runner stands on the start piece "TEREN POCETAK" (floor top at
-// y 0), runs right into pieces the spawner chains on, and meets obstacles in their slots.
+// y 0), runs right into pieces the spawner chains on, and meets obstacles in their slots. The scene
+// has no ServerManager of its own: the menu's stays ServerManager.activeObject, so the run reads the
+// friends and score rows it loaded (a second one would sign in again and have none at Start).
 using System.Linq;
 using UnityEngine;
 using static SceneKit;
@@ -19,7 +21,6 @@ public static class GameScene
                      "playerRunSound", "playerSlideSound", "playerStaggerSound" })
             Sound(s);
         GameObject.Find("GamePlayMusic").audio.volume = 0.7f;
-        Obj("ServerManager").AddComponent<ServerManager>();
         MessageBox();
         Engine.RegisterPrefab("ParseInitializeBehaviour", Obj("ParseInitializeBehaviour"));
 

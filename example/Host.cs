@@ -46,6 +46,7 @@ public static class Host
             case "key" when w.Length == 2:
                 Engine.Key(w[1], true); Engine.Frame();
                 Engine.Key(w[1], false); Engine.Frame();
+                Engine.Frame();
                 break;
             case "wait" when w.Length == 2: Engine.Wait(F(1)); break;
             case "send" when w.Length >= 3:

@@ -42,10 +42,13 @@ public abstract class HostTest : IDisposable
         return output.ToString().Substring(from);
     }
 
-    protected string Run(params string[] commands)
+    protected string Run(params string[] commands) => Capture(() => { foreach (var c in commands) Host.Run(c); });
+
+    /// <summary>What the action printed.</summary>
+    protected string Capture(Action action)
     {
         int from = output.GetStringBuilder().Length;
-        foreach (var c in commands) Host.Run(c);
+        action();
         return output.ToString().Substring(from);
     }
 
@@ -91,6 +94,9 @@ public abstract class HostTest : IDisposable
 
     protected static object Call(object target, string method, params object[] args) =>
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+
+    protected static void SetField(object target, string field, object value) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
     protected static T Field<T>(object target, string field) =>
         (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);

@@ -23,14 +23,7 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Engine.ScheduleDestroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.ScheduleDestroy(obj, t);
         public static Object Instantiate(Object original) => Engine.Instantiate(original);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Engine.Instantiate(original);
-            Transform t = copy is GameObject g ? g.transform : ((Component)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, position, rotation);
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

@@ -291,7 +291,7 @@ namespace UnityEngine
             Scene.Remove(go);
         }
 
-        internal static Object Instantiate(Object original)
+        internal static Object Instantiate(Object original, Vector3? position = null, Quaternion? rotation = null)
         {
             if ((object)original == null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
@@ -299,7 +299,8 @@ namespace UnityEngine
             var created = new List<GameObject>();
             GameObject copy = CloneTree(source, map, created);
             copy.name = source.name + "(Clone)";
-            copy.transform.localPosition = source.transform.position;
+            copy.transform.localPosition = position ?? source.transform.position;
+            copy.transform.localRotation = rotation ?? source.transform.rotation;
             copy.transform.localScale = source.transform.lossyScale;
             foreach (var c in map.Values.OfType<Component>().Where(c => !(c is Transform))) Remap(c, map);
             if (!building)

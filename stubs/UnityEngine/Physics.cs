@@ -218,6 +218,7 @@ namespace UnityEngine
             touching.UnionWith(now);
             foreach (var (a, b) in starts)
             {
+                if (!a.enabled || !b.enabled || a.destroyed || b.destroyed) continue;
                 if (a.isTrigger || b.isTrigger)
                 {
                     Engine.Message(a.gameObject, "OnTriggerEnter2D", b);
