@@ -253,11 +253,11 @@ public class GameTests : HostTest
         Assert.Contains(pieces, p => p.name == "Floor up(Clone)");
 
         spawner.MinAndMaxHeight = new Vector2(-50, 50);
-        SetField(spawner, "startTunnel", false);
+        SceneKit.Set(spawner, "startTunnel", false);
         SpawnerScript.level = 30;
         Assert.All(Enumerable.Range(0, 4).Select(_ => Next()), p => Assert.Equal("Floor hard(Clone)", p.name));
 
-        SetField(spawner, "startTunnel", true);
+        SceneKit.Set(spawner, "startTunnel", true);
         SpawnerScript.level = 1;
         spawner.tereni = new[] { floor };
         var names = Enumerable.Range(0, 10).Select(_ => Next().name).ToList();

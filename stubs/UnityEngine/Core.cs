@@ -38,14 +38,13 @@ namespace UnityEngine
         public Transform transform { get; private set; }
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-        internal GameObject(string name, bool register)
+        public GameObject(string name)
         {
             this.name = name;
             transform = new Transform();
             transform.go = this;
             components.Add(transform);
-            if (register) Engine.Register(this);
+            Engine.Register(this);
         }
 
         public GameObject gameObject => this;
@@ -85,10 +84,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool received = false;
-            if (activeInHierarchy)
-                foreach (var mb in components.OfType<MonoBehaviour>().ToList())
-                    received |= Engine.Call(mb, methodName, value);
+            bool received = Engine.Message(this, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }

@@ -54,8 +54,8 @@ namespace UnityEngine
         /// <summary>A fresh start of the program: empty scene, time 0, settings read again.</summary>
         public static void Reset()
         {
-            Scene.Clear(); prefabs.Clear(); routines.Clear(); invokes.Clear(); destroys.Clear(); posted.Clear();
-            Physics2D.touching.Clear();
+            Scene.Clear(); prefabs.Clear(); posted.Clear();
+            ClearRunState();
             frame = 0; time = 0; pendingLevel = null;
             Time.timeScale = 1f; Time.deltaTime = 0f;
             nextFrameAt = clock.Elapsed.TotalMilliseconds;
@@ -68,8 +68,7 @@ namespace UnityEngine
         public static void LoadLevel(int index)
         {
             foreach (var go in Scene.ToList()) Kill(go);
-            Scene.Clear(); routines.Clear(); invokes.Clear(); destroys.Clear();
-            Physics2D.touching.Clear();
+            ClearRunState();
             var level = levels[index];
             Application.loadedLevel = index;
             Application.loadedLevelName = level.name;
@@ -79,6 +78,13 @@ namespace UnityEngine
             finally { building = false; }
             if (level.build == null || Scene.Count == 0) Print("scene " + level.name + " is empty");
             foreach (var go in Scene.ToList()) AwakeObject(go);
+        }
+
+        /// <summary>Drops the coroutines, invokes, pending destroys and contacts of the scene that ends.</summary>
+        static void ClearRunState()
+        {
+            routines.Clear(); invokes.Clear(); destroys.Clear();
+            Physics2D.touching.Clear();
         }
 
         /// <summary>Runs frames for that much game time (at least one frame).</summary>
@@ -117,11 +123,14 @@ namespace UnityEngine
 
         internal static void OnAdded(Component c)
         {
-            if (!building && !c.go.isAsset && c is MonoBehaviour mb && c.go.activeInHierarchy && !c.go.destroyed)
-            {
-                mb.awoken = true;
-                Call(mb, "Awake");
-            }
+            if (!building && !c.go.isAsset && c is MonoBehaviour mb && c.go.activeInHierarchy && !c.go.destroyed) AwakeOnce(mb);
+        }
+
+        static void AwakeOnce(MonoBehaviour mb)
+        {
+            if (mb.awoken) return;
+            mb.awoken = true;
+            Call(mb, "Awake");
         }
 
         internal static void AwakeTree(GameObject go)
@@ -134,8 +143,7 @@ namespace UnityEngine
         static void AwakeObject(GameObject go)
         {
             if (!go.activeInHierarchy || go.destroyed) return;
-            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-                if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
+            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) AwakeOnce(mb);
         }
 
         internal static void Post(Action action) => posted.Enqueue((frame, action));
@@ -388,11 +396,13 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>An engine message to every script of the object, enabled or not.</summary>
-        internal static void Message(GameObject go, string name, object arg)
+        /// <summary>A message to every script of the object, enabled or not; false when none has the method.</summary>
+        internal static bool Message(GameObject go, string name, object arg)
         {
-            if (go.destroyed || !go.activeInHierarchy) return;
-            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) Call(mb, name, arg);
+            bool received = false;
+            if (go.destroyed || !go.activeInHierarchy) return false;
+            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) received |= Call(mb, name, arg);
+            return received;
         }
 
         internal static void LogException(Exception e)

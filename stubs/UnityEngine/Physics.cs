@@ -200,15 +200,16 @@ namespace UnityEngine
             foreach (var rb in Engine.Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
                 rb.transform.position += (Vector3)(rb.velocity * dt);
             var all = Colliders(-1).ToList();
+            var bodies = all.ToDictionary(c => c, c => c.Body, ReferenceEqualityComparer.Instance);
             var now = new HashSet<(int, int)>();
             var starts = new List<(Collider2D, Collider2D)>();
             foreach (var a in all)
             {
-                var body = a.Body;
+                var body = bodies[a];
                 if (body == null) continue;
                 foreach (var b in all)
                 {
-                    if (a == b || b.Body == body || (b.Body != null && b.Id < a.Id)) continue;
+                    if (a == b || bodies[b] == body || (bodies[b] != null && b.Id < a.Id)) continue;
                     if (!Overlaps(a, b)) continue;
                     var key = (Math.Min(a.Id, b.Id), Math.Max(a.Id, b.Id));
                     if (now.Add(key) && !touching.Contains(key)) starts.Add((a, b));
