@@ -1,6 +1,7 @@
 // The console host: does the engine's run-time part. It registers the two scenes and their
 // prefabs, loads level 0 and turns commands (click, drag, tap, swipe, key, wait, send, show) into
-// input and frames.
+// input and frames. Web requests go through the proxy that HTTP_PROXY and HTTPS_PROXY name, by
+// default a closed port on this machine, so none leaves it.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -10,6 +11,12 @@ using UnityEngine;
 public static class Host
 {
     static List<(FieldInfo, object)> launchStatics;
+
+    static Host()
+    {
+        foreach (var setting in new[] { "HTTP_PROXY", "HTTPS_PROXY" })
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(setting))) Environment.SetEnvironmentVariable(setting, "http://127.0.0.1:9");
+    }
 
     /// <summary>A fresh start of the program: statics as at launch, settings read, the menu loaded.</summary>
     public static void Start()

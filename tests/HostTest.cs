@@ -1,5 +1,5 @@
 // Test helper: each test starts the host with its own PLAYER_PREFS and PARSE_DATA files and reads
-// what the host prints. Downloads go to a closed port on this machine.
+// what the host prints.
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -10,12 +10,6 @@ public abstract class HostTest : IDisposable
     readonly string dir = Directory.CreateTempSubdirectory("runner-test").FullName;
     readonly StringWriter output = new StringWriter();
     readonly TextWriter console = Console.Out;
-
-    static HostTest()
-    {
-        Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:9");
-        Environment.SetEnvironmentVariable("HTTPS_PROXY", "http://127.0.0.1:9");
-    }
 
     protected HostTest()
     {
