@@ -42,15 +42,20 @@ public static class GameScene
         Obj("SPLAAAAT", 0, 0, 1, cam.transform).AddComponent<Animator>();
         var destroyer = Obj("Destroyer", -10.5f, 0, 10, cam.transform);
         Trigger(destroyer, Vector2.zero, new Vector2(1, 40));
-        destroyer.AddComponent<Rigidbody2D>();
+        destroyer.AddComponent<Rigidbody2D>().gravityScale = 0;
         destroyer.AddComponent<Destroyer>();
+        var fall = Obj("Fall zone", 0, -9, 10, cam.transform);
+        Trigger(fall, Vector2.zero, new Vector2(19, 2));
+        fall.AddComponent<DestroyerPlayer>();
 
         var intro = Obj("Camera intro", 0, -4.457f, -4.268f);
         intro.AddComponent<Camera>().orthographicSize = 5.3f;
         intro.AddComponent<DisableCameraScript>();
-        intro.AddComponent<Animation>();
-        Obj("Intro Zombie", -20, 1, 0).AddComponent<Animator>();
-        var introAnim = Obj("Intro").AddComponent<IntroAnimScript>();
+        intro.AddComponent<Animation>().SetClip("Camera intro", 20, (20, "EndIntro"));
+        var introZombie = Obj("Intro Zombie", -20, 1, 0);
+        introZombie.AddComponent<Animator>().SetState("Intro zombie", 5.8f, null,
+            (0.5f, "PlayParticle1"), (1.5f, "PlayParticle2"), (2.9f, "PlayParticle3"), (4.5f, "PlayParticle4"));
+        var introAnim = introZombie.AddComponent<IntroAnimScript>();
         introAnim.particle1 = Particle("intro particle 1", introAnim.transform);
         introAnim.particle11 = Particle("intro particle 11", introAnim.transform);
         introAnim.particle2 = Particle("intro particle 2", introAnim.transform);
@@ -150,7 +155,9 @@ public static class GameScene
             Particle(p, player.transform);
         Obj("GroundCheck", 0, -1, 0, player.transform);
         Obj("CeilingCheck", 0, 1, 0, player.transform);
-        player.AddComponent<Animator>();
+        var animator = player.AddComponent<Animator>();
+        animator.SetState("Intro animacija", 5.8f, null, (5.8f, "AnimationStartDash"));
+        animator.SetState("Slide", 0.6f, "Slide", (0, "AddSlideForce"), (0.6f, "EndedSlide"));
         player.AddComponent<Rigidbody2D>().gravityScale = 4f;
         player.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.6f);
         var circle = player.AddComponent<CircleCollider2D>();
@@ -205,8 +212,8 @@ public static class GameScene
         Obj("FloorPool");
     }
 
-    /// <summary>The hint zones on the start piece, in the order the runner meets them. They reach high
-    /// up, since a jump here never comes down: bodies have no gravity.</summary>
+    /// <summary>The hint zones on the start piece, in the order the runner meets them, each followed by
+    /// a zone that stops time, far enough apart for a jump to come down before the next.</summary>
     static void Tutorial()
     {
         var tutorial = Obj("aTutorial");
@@ -215,22 +222,26 @@ public static class GameScene
         var jump = Zone(tutorial, "jump zone", 20).AddComponent<jumpTriggerScript>();
         jump.textToWrite = "Swipe up to jump";
         Zone(tutorial, "stop zone", 22).AddComponent<StopTimeZeroScript>();
-        var slide = Zone(tutorial, "slide zone", 30).AddComponent<slideTriggerScript>();
+        var slide = Zone(tutorial, "slide zone", 31).AddComponent<slideTriggerScript>();
         slide.textToWrite = "Swipe down to slide";
-        var kick = Zone(tutorial, "kick zone", 38).AddComponent<kickTriggerScript>();
+        Zone(tutorial, "stop zone", 33).AddComponent<StopTimeZeroScript>();
+        var kick = Zone(tutorial, "kick zone", 40).AddComponent<kickTriggerScript>();
         kick.textToWrite = "Swipe right to dash";
+        Zone(tutorial, "stop zone", 42).AddComponent<StopTimeZeroScript>();
         Zone(tutorial, "end zone", 46).AddComponent<endTriggerScript>();
     }
 
     static GameObject Zone(GameObject tutorial, string name, float x)
     {
-        var zone = Obj(name, x, 0, 0, tutorial.transform);
-        Trigger(zone, Vector2.zero, new Vector2(0.5f, 400));
+        var zone = Obj(name, x, 1, 0, tutorial.transform);
+        Trigger(zone, Vector2.zero, new Vector2(0.5f, 4));
         return zone;
     }
 
     /// <summary>A floor piece: start and end points, solid ground, a "Correct" zone, a Floor-tagged
-    /// end the destroyer meets once the runner has left the piece, and obstacle slots.</summary>
+    /// end the destroyer meets once the runner has left the piece, and obstacle slots. A piece that
+    /// changes height climbs or drops to it over its last 2 units in steps of at most 0.25, which a
+    /// landing body is lifted over.</summary>
     static GameObject Floor(string name, float length, FloorScript.TypeOfSet type, int jumps, int slides, int breaks, float height = 0)
     {
         var piece = Obj(name);
@@ -239,9 +250,10 @@ public static class GameScene
         floor.heightChange = height;
         floor.start = Obj("start", 0, 0, 0, piece.transform).transform;
         floor.end = Obj("end", length, height, 0, piece.transform).transform;
-        var ground = Obj("ground", length / 2, -0.5f, 0, piece.transform);
-        ground.layer = GroundLayer;
-        ground.AddComponent<BoxCollider2D>().size = new Vector2(length, 1);
+        int steps = (int)System.Math.Ceiling(System.Math.Abs(height) / 0.25f);
+        float flat = steps == 0 ? length : length - 2;
+        Ground(piece, 0, flat, 0);
+        for (int i = 1; i <= steps; i++) Ground(piece, flat + 2f * (i - 1) / steps, 2f / steps, height * i / steps);
         var zone = Obj("FloorZona Correct", length / 2, 1.5f, 0, piece.transform);
         zone.tag = "FloorZona";
         Trigger(zone, Vector2.zero, new Vector2(length, 3));
@@ -256,6 +268,13 @@ public static class GameScene
         floor.breakObsticlePosition = Slots("break", breaks);
         floor.bonusPosition = new GameObject[0];
         return piece;
+    }
+
+    static void Ground(GameObject piece, float from, float length, float top)
+    {
+        var ground = Obj("ground", from + length / 2, top - 0.5f, 0, piece.transform);
+        ground.layer = GroundLayer;
+        ground.AddComponent<BoxCollider2D>().size = new Vector2(length, 1);
     }
 
     static GameObject Obstacle(string name, Vector2 center, Vector2 size, params string[] particles)

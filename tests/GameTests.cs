@@ -31,27 +31,31 @@ public class GameTests : HostTest
         Assert.StartsWith("It is the year 3088", TextOf("pricaText"));
         Run("tap 100 360", "wait 0.6");
         Assert.StartsWith("At first the alien world", TextOf("pricaText"));
-        string printed = Run("tap 1200 50", "wait 10");
+        string printed = Run("tap 1200 50", "wait 8");
         Assert.Contains("sound played: firstAnimationMusic", printed);
-        Assert.Contains("sound played: GamePlayMusic", printed);
         Assert.False(Find("pricaText").renderer.enabled);
         Assert.False(Find("Camera intro").camera.enabled);
+        var intro = Find("Intro Zombie").GetComponent<IntroAnimScript>();
+        Assert.All(new[] { intro.particle1, intro.particle2, intro.particle3, intro.particle4 }, p => Assert.True(p.emitted > 0));
         Assert.True(Math.Abs(Find("Main Camera").transform.position.x - (Player.transform.position.x + 4.71f)) < 1f);
-        Assert.False(Platformer2DUserControl.disableJump);
+        Assert.Equal(-15f, Player.transform.position.x);
         Assert.Equal("0M", TextOf("currentScoreText"));
-        Run("send KARAKTER AnimationStartDash", "wait 2");
+        Assert.Contains("sound played: GamePlayMusic", Run("wait 3"));
+        Assert.False(Platformer2DUserControl.disableJump);
         Assert.True(Metres("currentScoreText") > 10);
     }
 
     [Fact]
     public void TutorialHintsStopTimeUntilTheirSwipeAndTheEndZoneStoresIt()
     {
-        Start("click Tutorial", "wait 1.5", "tap 1200 50", "wait 8", "send KARAKTER AnimationStartDash", "wait 4");
+        Start("click Tutorial", "wait 1.5", "tap 1200 50", "wait 14");
         Assert.Equal("SWIPE UP TO JUMP", TextOf("Tutorial textura_txt"));
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(1f, Find("Tutorial textura_0").animation["Tutorial izlazi"].normalizedTime);
         Assert.Contains("sound played: playerJumpSound", Run("wait 1", "swipe up", "wait 2"));
         Assert.Equal("SWIPE DOWN TO SLIDE", TextOf("Tutorial textura_txt"));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Player.GetComponent<PlatformerCharacter2D>().grounded);
         Assert.False(Prefs.ContainsKey("Tutorial"));
         Run("wait 1", "swipe down", "wait 2");
         Assert.Equal("SWIPE RIGHT TO DASH", TextOf("Tutorial textura_txt"));
@@ -69,14 +73,50 @@ public class GameTests : HostTest
         Assert.Contains("sound played: playerDashSound", Run("swipe right"));
         Assert.True(body.velocity.x > 15);
         Run("wait 1");
-        Assert.Contains("sound played: playerSlideSound", Run("swipe down", "send KARAKTER AddSlideForce"));
-        Assert.True(Player.GetComponent<Animator>().GetBool("Slide"));
-        Run("wait 1");
         Assert.Contains("sound played: playerJumpSound", Run("key Jump"));
         Assert.True(body.velocity.y > 10);
         Assert.Contains("sound played: playerDoubleJumpSound", Run("wait 0.2", "key B"));
         Assert.Contains("sound played: playerDashSound", Run("key V"));
         Assert.True(Player.GetComponent<PlatformerCharacter2D>().lvlSpeed > 1f);
+    }
+
+    [Fact]
+    public void AJumpComesDownOntoTheFloorAndCanBeMadeAgain()
+    {
+        StartRun("wait 0.5");
+        var character = Player.GetComponent<PlatformerCharacter2D>();
+        float floor = Player.transform.position.y;
+        Run("swipe up", "wait 0.3");
+        Assert.True(Player.transform.position.y > floor + 1);
+        Assert.False(character.grounded);
+        Run("wait 1");
+        Assert.Equal(floor, Player.transform.position.y, 2);
+        Assert.True(character.grounded);
+        string printed = Run("swipe up");
+        Assert.Contains("sound played: playerJumpSound", printed);
+        Assert.DoesNotContain("playerDoubleJumpSound", printed);
+    }
+
+    [Fact]
+    public void ASlideStartsByTheClipsEventAndEndsByItself()
+    {
+        StartRun("wait 0.5");
+        var animator = Player.GetComponent<Animator>();
+        Assert.Contains("sound played: playerSlideSound", Run("swipe down"));
+        Assert.True(animator.GetBool("Slide"));
+        Assert.True(Find("playerRunSound").audio.mute);
+        Run("wait 1");
+        Assert.False(animator.GetBool("Slide"));
+        Assert.False(Find("playerRunSound").audio.mute);
+    }
+
+    [Fact]
+    public void ARunnerBelowTheFloorsFallsIntoTheFallZoneAndDies()
+    {
+        StartRun("wait 0.5");
+        Player.transform.position = new Vector3(Player.transform.position.x, -3, 0);
+        Assert.Contains("sound played: playerDieSound", Run("wait 1"));
+        Assert.True(CameraFollow.endGame);
     }
 
     [Fact]

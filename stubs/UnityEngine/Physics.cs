@@ -1,6 +1,7 @@
 // Stand-in for the game engine (UnityEngine): box raycasts for taps and a plain 2D physics step.
-// Bodies move by their velocity; there is no gravity and no collision response, only the
-// overlap queries and the trigger and collision messages the scripts listen for.
+// Bodies fall by gravity and move by their velocity; a body that sinks into solid ground is put
+// back on top of it, and there is no other collision response, only the overlap queries and the
+// trigger and collision messages the scripts listen for.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -121,6 +122,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         internal static readonly HashSet<(int, int)> touching = new HashSet<(int, int)>();
+        public static Vector2 gravity = new Vector2(0, -9.81f);
 
         static IEnumerable<Collider2D> Colliders(int layerMask) =>
             Engine.Scene.Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
@@ -194,15 +196,54 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Moves each body by its velocity, then reports the pairs that start to overlap.</summary>
+        static (int, int) Key(Collider2D a, Collider2D b) => (Math.Min(a.Id, b.Id), Math.Max(a.Id, b.Id));
+        static float Bottom(Collider2D c) => c is BoxCollider2D b ? b.Min.y : ((CircleCollider2D)c).Center.y - ((CircleCollider2D)c).Radius;
+        static float Top(Collider2D c) => c is BoxCollider2D b ? b.Max.y : ((CircleCollider2D)c).Center.y + ((CircleCollider2D)c).Radius;
+
+        /// <summary>Puts a body whose solid collider sank into solid ground with no body back on top of
+        /// it, when it came from above or the step up is lower than half that collider; returns the
+        /// pairs it rests on.</summary>
+        static IEnumerable<(Collider2D, Collider2D)> Land(Rigidbody2D rb, float fromY, List<Collider2D> all, Dictionary<Collider2D, Rigidbody2D> bodies)
+        {
+            var own = all.Where(c => bodies[c] == rb && !c.isTrigger).ToList();
+            var ground = all.Where(c => bodies[c] == null && !c.isTrigger).ToList();
+            var resting = new List<(Collider2D, Collider2D)>();
+            for (int pass = 0; pass < 8; pass++)
+            {
+                float lift = 0, dy = rb.transform.position.y - fromY;
+                foreach (var a in own)
+                    foreach (var g in ground.Where(g => Overlaps(a, g)))
+                    {
+                        float step = Top(g) - Bottom(a);
+                        if (Bottom(a) - dy < Top(g) - 1e-4f && step >= (Top(a) - Bottom(a)) / 2) continue;
+                        resting.Add((a, g));
+                        lift = Math.Max(lift, step);
+                    }
+                if (lift <= 0) break;
+                rb.transform.position += new Vector3(0, lift, 0);
+                if (rb.velocity.y < 0) rb.velocity = new Vector2(rb.velocity.x, 0);
+            }
+            return resting;
+        }
+
+        /// <summary>Adds gravity to each body and moves it, lands it on ground, then reports the pairs
+        /// that start to overlap.</summary>
         internal static void Step(float dt)
         {
-            foreach (var rb in Engine.Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
+            var moved = Engine.Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody2D>())
+                .Select(rb => (rb, fromY: rb.transform.position.y)).ToList();
+            foreach (var (rb, _) in moved)
+            {
+                rb.velocity += gravity * rb.gravityScale * dt;
                 rb.transform.position += (Vector3)(rb.velocity * dt);
+            }
             var all = Colliders(-1).ToList();
-            var bodies = all.ToDictionary(c => c, c => c.Body, ReferenceEqualityComparer.Instance);
+            var bodies = all.ToDictionary<Collider2D, Collider2D, Rigidbody2D>(c => c, c => c.Body, ReferenceEqualityComparer.Instance);
             var now = new HashSet<(int, int)>();
             var starts = new List<(Collider2D, Collider2D)>();
+            foreach (var (rb, fromY) in moved)
+                foreach (var (a, b) in Land(rb, fromY, all, bodies))
+                    if (now.Add(Key(a, b)) && !touching.Contains(Key(a, b))) starts.Add((a, b));
             foreach (var a in all)
             {
                 var body = bodies[a];
@@ -211,8 +252,7 @@ namespace UnityEngine
                 {
                     if (a == b || bodies[b] == body || (bodies[b] != null && b.Id < a.Id)) continue;
                     if (!Overlaps(a, b)) continue;
-                    var key = (Math.Min(a.Id, b.Id), Math.Max(a.Id, b.Id));
-                    if (now.Add(key) && !touching.Contains(key)) starts.Add((a, b));
+                    if (now.Add(Key(a, b)) && !touching.Contains(Key(a, b))) starts.Add((a, b));
                 }
             }
             touching.Clear();

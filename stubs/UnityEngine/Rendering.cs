@@ -1,5 +1,6 @@
 // Stand-in for the game engine (UnityEngine): cameras, renderers, text, animation state, sound and
 // particles as plain placeholders. Nothing is drawn or heard; sounds played and stopped are printed.
+// Clips move nothing, but the scene can give them a length and events, sent as their time passes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -107,13 +108,32 @@ namespace UnityEngine
         public float length = 1f;
         public WrapMode wrapMode = WrapMode.Default;
         internal bool playing;
+        internal (float time, string function)[] events = new (float, string)[0];
+        internal int nextEvent;
         public float time { get => normalizedTime * length; set => normalizedTime = value / length; }
     }
 
-    /// <summary>Clip states by name; clips are blank placeholders that move no object and fire no event.</summary>
+    static class ClipEvents
+    {
+        /// <summary>Sends the events from the next one up to the clip time to the object; returns the next one left.</summary>
+        internal static int Fire(GameObject go, (float time, string function)[] events, int next, float upTo)
+        {
+            while (next < events.Length && events[next].time <= upTo) go.SendMessage(events[next++].function);
+            return next;
+        }
+    }
+
+    /// <summary>Clip states by name; clips are blank placeholders that move no object.</summary>
     public class Animation : Behaviour
     {
         Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+
+        /// <summary>For the host: a clip's length and its events in time order, each sent to this object.</summary>
+        public void SetClip(string clipName, float length, params (float time, string function)[] events)
+        {
+            this[clipName].length = length;
+            this[clipName].events = events;
+        }
 
         public AnimationState this[string clipName]
         {
@@ -133,6 +153,7 @@ namespace UnityEngine
             var s = this[clipName];
             if (s.speed > 0 && s.normalizedTime >= 1f) s.normalizedTime = 0f;
             if (s.speed < 0 && s.normalizedTime <= 0f) s.normalizedTime = 1f;
+            s.nextEvent = s.events.Count(e => e.time < s.time);
             s.playing = true;
             return true;
         }
@@ -144,9 +165,10 @@ namespace UnityEngine
 
         internal void Advance(float dt)
         {
-            foreach (var s in states.Values.Where(s => s.playing && s.speed != 0))
+            foreach (var s in states.Values.Where(s => s.playing && s.speed != 0).ToList())
             {
                 s.normalizedTime += dt * s.speed / s.length;
+                if (s.speed > 0) s.nextEvent = ClipEvents.Fire(gameObject, s.events, s.nextEvent, Math.Min(s.normalizedTime, 1f) * s.length);
                 if (s.normalizedTime >= 0f && s.normalizedTime <= 1f) continue;
                 if (s.wrapMode == WrapMode.Loop) s.normalizedTime -= (float)Math.Floor(s.normalizedTime);
                 else { s.normalizedTime = Mathf.Clamp01(s.normalizedTime); s.playing = false; }
@@ -164,7 +186,7 @@ namespace UnityEngine
     static class AnimationStateCopy
     {
         internal static AnimationState MemberwiseCloneState(this AnimationState s) =>
-            new AnimationState { name = s.name, speed = s.speed, normalizedTime = s.normalizedTime, length = s.length, wrapMode = s.wrapMode, playing = s.playing };
+            new AnimationState { name = s.name, speed = s.speed, normalizedTime = s.normalizedTime, length = s.length, wrapMode = s.wrapMode, playing = s.playing, events = s.events, nextEvent = s.nextEvent };
     }
 
     public struct AnimatorStateInfo
@@ -173,38 +195,69 @@ namespace UnityEngine
         public bool IsName(string name) => state == name;
     }
 
-    /// <summary>Keeps the parameters and the current state; a played state stays current for 1 s.</summary>
+    /// <summary>Keeps the parameters and the current state; a played state stays current for its length
+    /// (1 s unless the scene gives one) and sends its events as its time passes them.</summary>
     public class Animator : Behaviour
     {
         string state = string.Empty;
         float stateTime;
+        int nextEvent;
         Dictionary<string, object> parameters = new Dictionary<string, object>();
+        Dictionary<string, (float length, string enteredBy, (float time, string function)[] events)> states =
+            new Dictionary<string, (float, string, (float, string)[])>();
+
+        /// <summary>For the host: a state's length, the bool or trigger that enters it (or null), and
+        /// its events in time order, each sent to this object.</summary>
+        public void SetState(string stateName, float length, string enteredBy, params (float time, string function)[] events) =>
+            states[stateName] = (length, enteredBy, events);
+
+        (float length, string enteredBy, (float time, string function)[] events) State(string name) =>
+            states.TryGetValue(name, out var s) ? s : (1f, null, new (float, string)[0]);
+
+        void Enter(string parameter)
+        {
+            foreach (var s in states.Where(s => s.Value.enteredBy == parameter).Take(1)) Play(s.Key);
+        }
 
         public void Play(string stateName) => Play(stateName, 0, 0f);
         public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         public void Play(string stateName, int layer, float normalizedTime)
         {
             state = stateName;
-            stateTime = normalizedTime;
+            stateTime = normalizedTime * State(stateName).length;
+            nextEvent = State(stateName).events.Count(e => e.time < stateTime);
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
-        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetBool(string name, bool value)
+        {
+            bool was = GetBool(name);
+            parameters[name] = value;
+            if (value && !was) Enter(name);
+        }
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetTrigger(string name) => parameters[name] = "trigger";
+        public void SetTrigger(string name)
+        {
+            parameters[name] = "trigger";
+            Enter(name);
+        }
 
         internal void Advance(float dt)
         {
             if (state.Length == 0) return;
             stateTime += dt;
-            if (stateTime >= 1f) state = string.Empty;
+            string playing = state;
+            var s = State(playing);
+            nextEvent = ClipEvents.Fire(gameObject, s.events, nextEvent, Math.Min(stateTime, s.length));
+            if (state == playing && stateTime >= s.length) state = string.Empty;
         }
 
         internal override Component CloneFor(GameObject owner)
         {
             var a = (Animator)base.CloneFor(owner);
             a.parameters = new Dictionary<string, object>(parameters);
+            a.states = new Dictionary<string, (float, string, (float, string)[])>(states);
             return a;
         }
     }
