@@ -184,7 +184,7 @@ namespace UnityEngine
             RunRoutines(true);
             endOfFramePhase = false;
             foreach (var go in Scene.Where(g => g.activeInHierarchy).ToList())
-                foreach (var c in go.components.ToList())
+                foreach (var c in go.components)
                 {
                     if (c is Animation a) a.Advance(Time.deltaTime);
                     if (c is Animator an) an.Advance(Time.deltaTime);

@@ -196,17 +196,15 @@ namespace UnityEngine
             return true;
         }
 
-        static (int, int) Key(Collider2D a, Collider2D b) => (Math.Min(a.Id, b.Id), Math.Max(a.Id, b.Id));
         static float Bottom(Collider2D c) => c is BoxCollider2D b ? b.Min.y : ((CircleCollider2D)c).Center.y - ((CircleCollider2D)c).Radius;
         static float Top(Collider2D c) => c is BoxCollider2D b ? b.Max.y : ((CircleCollider2D)c).Center.y + ((CircleCollider2D)c).Radius;
 
         /// <summary>Puts a body whose solid collider sank into solid ground with no body back on top of
         /// it, when it came from above or the step up is lower than half that collider; returns the
         /// pairs it rests on.</summary>
-        static IEnumerable<(Collider2D, Collider2D)> Land(Rigidbody2D rb, float fromY, List<Collider2D> all, Dictionary<Collider2D, Rigidbody2D> bodies)
+        static IEnumerable<(Collider2D, Collider2D)> Land(Rigidbody2D rb, float fromY, List<Collider2D> all, Dictionary<Collider2D, Rigidbody2D> bodies, List<Collider2D> ground)
         {
             var own = all.Where(c => bodies[c] == rb && !c.isTrigger).ToList();
-            var ground = all.Where(c => bodies[c] == null && !c.isTrigger).ToList();
             var resting = new List<(Collider2D, Collider2D)>();
             for (int pass = 0; pass < 8; pass++)
             {
@@ -241,9 +239,14 @@ namespace UnityEngine
             var bodies = all.ToDictionary<Collider2D, Collider2D, Rigidbody2D>(c => c, c => c.Body, ReferenceEqualityComparer.Instance);
             var now = new HashSet<(int, int)>();
             var starts = new List<(Collider2D, Collider2D)>();
+            void Contact(Collider2D a, Collider2D b)
+            {
+                var key = (Math.Min(a.Id, b.Id), Math.Max(a.Id, b.Id));
+                if (now.Add(key) && !touching.Contains(key)) starts.Add((a, b));
+            }
+            var ground = all.Where(c => bodies[c] == null && !c.isTrigger).ToList();
             foreach (var (rb, fromY) in moved)
-                foreach (var (a, b) in Land(rb, fromY, all, bodies))
-                    if (now.Add(Key(a, b)) && !touching.Contains(Key(a, b))) starts.Add((a, b));
+                foreach (var (a, b) in Land(rb, fromY, all, bodies, ground)) Contact(a, b);
             foreach (var a in all)
             {
                 var body = bodies[a];
@@ -251,8 +254,7 @@ namespace UnityEngine
                 foreach (var b in all)
                 {
                     if (a == b || bodies[b] == body || (bodies[b] != null && b.Id < a.Id)) continue;
-                    if (!Overlaps(a, b)) continue;
-                    if (now.Add(Key(a, b)) && !touching.Contains(Key(a, b))) starts.Add((a, b));
+                    if (Overlaps(a, b)) Contact(a, b);
                 }
             }
             touching.Clear();

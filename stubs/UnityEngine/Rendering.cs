@@ -223,9 +223,10 @@ namespace UnityEngine
         public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         public void Play(string stateName, int layer, float normalizedTime)
         {
+            var s = State(stateName);
             state = stateName;
-            stateTime = normalizedTime * State(stateName).length;
-            nextEvent = State(stateName).events.Count(e => e.time < stateTime);
+            stateTime = normalizedTime * s.length;
+            nextEvent = s.events.Count(e => e.time < stateTime);
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
         public void SetBool(string name, bool value)
