@@ -24,7 +24,7 @@ public static class GameScene
         MessageBox();
         Engine.RegisterPrefab("ParseInitializeBehaviour", Obj("ParseInitializeBehaviour"));
 
-        var start = Floor("TEREN POCETAK", 60, FloorScript.TypeOfSet.Regular, 0, 0, 0);
+        var start = Floor("TEREN POCETAK", 78, FloorScript.TypeOfSet.Regular, 0, 0, 0);
         start.transform.position = new Vector3(-18, 0, 0);
         var markers = Obj("spawn markers", 0, 0, 0, start.transform);
         foreach (float x in new[] { 12f, 24f, 36f, 48f })
@@ -158,6 +158,8 @@ public static class GameScene
         var animator = player.AddComponent<Animator>();
         animator.SetState("Intro animacija", 5.8f, null, (5.8f, "AnimationStartDash"));
         animator.SetState("Slide", 0.6f, "Slide", (0, "AddSlideForce"), (0.6f, "EndedSlide"));
+        // The slide lowers the box's top to 0.75 above the floor, under a wall's trigger (from 0.9).
+        animator.SetBox("Slide", new Vector2(0, -0.5f), new Vector2(0.8f, 0.7f));
         player.AddComponent<Rigidbody2D>().gravityScale = 4f;
         player.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.6f);
         var circle = player.AddComponent<CircleCollider2D>();
@@ -213,7 +215,8 @@ public static class GameScene
     }
 
     /// <summary>The hint zones on the start piece, in the order the runner meets them, each followed by
-    /// a zone that stops time, far enough apart for a jump to come down before the next.</summary>
+    /// a zone that stops time, far enough apart for a jump to come down before the next. The dash
+    /// that the last hint asks for ends before the start piece does, at x 60.</summary>
     static void Tutorial()
     {
         var tutorial = Obj("aTutorial");

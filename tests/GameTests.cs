@@ -17,6 +17,9 @@ public class GameTests : HostTest
 
     static GameObject Player => Find("KARAKTER");
     static SpawnerScript Spawner => Find("Main Camera").GetComponent<SpawnerScript>();
+    /// <summary>The spawned floor pieces, in the order the runner meets them.</summary>
+    static List<FloorScript> Pieces => Engine.Objects.Where(g => g.name.EndsWith("(Clone)") && g.GetComponent<FloorScript>() != null)
+        .Select(g => g.GetComponent<FloorScript>()).OrderBy(f => f.start.position.x).ToList();
     static int Metres(string name) => int.Parse(TextOf(name).TrimEnd('M'));
 
     /// <summary>A copy of one of the scene's obstacle prefabs, standing on the floor dx ahead of the runner.</summary>
@@ -59,9 +62,15 @@ public class GameTests : HostTest
         Assert.False(Prefs.ContainsKey("Tutorial"));
         Run("wait 1", "swipe down", "wait 2");
         Assert.Equal("SWIPE RIGHT TO DASH", TextOf("Tutorial textura_txt"));
-        Run("wait 1", "swipe right", "wait 3");
+        var first = Pieces.First();
+        foreach (var slot in first.jumpObsticlePosition.Concat(first.slideObsticlePosition).Concat(first.breakObsticlePosition))
+            Object.Instantiate(Spawner.slideObsticle[0], slot.transform.position, Quaternion.identity);
+        Run("wait 1", "swipe right", "wait 1.2");
         Assert.Equal("1", (string)Prefs["Tutorial"]);
         Assert.False(CameraFollow.tutorijalBool);
+        Assert.False(CameraFollow.endGame);
+        Assert.True(Player.GetComponent<PlatformerCharacter2D>().grounded);
+        Assert.True(Player.transform.position.x < first.start.position.x);
         Assert.True(Metres("currentScoreText") > 0);
     }
 
@@ -111,6 +120,19 @@ public class GameTests : HostTest
     }
 
     [Fact]
+    public void ASlidePassesUnderAWallThatKillsARunnerStanding()
+    {
+        StartRun("wait 0.5");
+        Place(Spawner.slideObsticle[0], 4);
+        string printed = Run("swipe down", "wait 1");
+        Assert.Contains("sound played: playerSlideSound", printed);
+        Assert.DoesNotContain("playerDieSound", printed);
+        Assert.Equal(new Vector2(0.8f, 1.6f), Player.GetComponent<BoxCollider2D>().size);
+        Place(Spawner.slideObsticle[0], 4);
+        Assert.Contains("sound played: playerDieSound", Run("wait 1"));
+    }
+
+    [Fact]
     public void ARunnerBelowTheFloorsFallsIntoTheFallZoneAndDies()
     {
         StartRun("wait 0.5");
@@ -124,8 +146,7 @@ public class GameTests : HostTest
     {
         StartRun("wait 8");
         Assert.Null(Find("TEREN POCETAK"));
-        var pieces = Engine.Objects.Where(g => g.name.EndsWith("(Clone)") && g.GetComponent<FloorScript>() != null)
-            .Select(g => g.GetComponent<FloorScript>()).OrderBy(f => f.start.position.x).ToList();
+        var pieces = Pieces;
         Assert.True(pieces.Count >= 4);
         foreach (var (a, b) in pieces.Zip(pieces.Skip(1))) Assert.True(Math.Abs(a.end.position.x - b.start.position.x) < 0.01f);
         Assert.Equal(Spawner.lastEnd, pieces.Last().end);

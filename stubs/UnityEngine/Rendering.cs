@@ -1,6 +1,7 @@
 // Stand-in for the game engine (UnityEngine): cameras, renderers, text, animation state, sound and
 // particles as plain placeholders. Nothing is drawn or heard; sounds played and stopped are printed.
-// Clips move nothing, but the scene can give them a length and events, sent as their time passes.
+// Clips move nothing, but the scene can give them a length and events, sent as their time passes,
+// and an Animator state the shape its clip gives the object's BoxCollider2D.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -205,11 +206,30 @@ namespace UnityEngine
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         Dictionary<string, (float length, string enteredBy, (float time, string function)[] events)> states =
             new Dictionary<string, (float, string, (float, string)[])>();
+        Dictionary<string, (Vector2 center, Vector2 size)> boxes = new Dictionary<string, (Vector2, Vector2)>();
+        (Vector2 center, Vector2 size)? standing;
 
         /// <summary>For the host: a state's length, the bool or trigger that enters it (or null), and
         /// its events in time order, each sent to this object.</summary>
         public void SetState(string stateName, float length, string enteredBy, params (float time, string function)[] events) =>
             states[stateName] = (length, enteredBy, events);
+
+        /// <summary>For the host: the shape of this object's BoxCollider2D while the state is current, as the
+        /// state's clip would animate it; the box gets its own shape back when the state ends.</summary>
+        public void SetBox(string stateName, Vector2 center, Vector2 size) => boxes[stateName] = (center, size);
+
+        void Become(string stateName)
+        {
+            var box = GetComponent<BoxCollider2D>();
+            if (box != null && standing is { } own) (box.center, box.size) = own;
+            standing = null;
+            if (box != null && boxes.TryGetValue(stateName, out var shape))
+            {
+                standing = (box.center, box.size);
+                (box.center, box.size) = shape;
+            }
+            state = stateName;
+        }
 
         (float length, string enteredBy, (float time, string function)[] events) State(string name) =>
             states.TryGetValue(name, out var s) ? s : (1f, null, new (float, string)[0]);
@@ -224,7 +244,7 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime)
         {
             var s = State(stateName);
-            state = stateName;
+            Become(stateName);
             stateTime = normalizedTime * s.length;
             nextEvent = s.events.Count(e => e.time < stateTime);
         }
@@ -251,7 +271,7 @@ namespace UnityEngine
             string playing = state;
             var s = State(playing);
             nextEvent = ClipEvents.Fire(gameObject, s.events, nextEvent, Math.Min(stateTime, s.length));
-            if (state == playing && stateTime >= s.length) state = string.Empty;
+            if (state == playing && stateTime >= s.length) Become(string.Empty);
         }
 
         internal override Component CloneFor(GameObject owner)
@@ -259,6 +279,7 @@ namespace UnityEngine
             var a = (Animator)base.CloneFor(owner);
             a.parameters = new Dictionary<string, object>(parameters);
             a.states = new Dictionary<string, (float, string, (float, string)[])>(states);
+            a.boxes = new Dictionary<string, (Vector2, Vector2)>(boxes);
             return a;
         }
     }
