@@ -87,6 +87,12 @@ public class GameTests : HostTest
         Assert.Contains("sound played: playerDoubleJumpSound", Run("wait 0.2", "key B"));
         Assert.Contains("sound played: playerDashSound", Run("key V"));
         Assert.True(Player.GetComponent<PlatformerCharacter2D>().lvlSpeed > 1f);
+
+        // Jumps pressed during a dash give one double jump after it, not one each.
+        var doubleJumps = Player.transform.Find("jumpParticle2").particleSystem;
+        int before = doubleJumps.emitted;
+        Run("wait 1", "swipe right", "key Jump", "key Jump", "key Jump", "wait 1");
+        Assert.Equal(before + 1, doubleJumps.emitted);
     }
 
     [Fact]
@@ -204,7 +210,7 @@ public class GameTests : HostTest
     }
 
     [Fact]
-    public void StandingZombieNearMissBreaksItWithoutSlowing()
+    public void StandingZombieNearMissBreaksItWithoutSlowingAndABarricadeTakesNoStance()
     {
         StartRun();
         var circle = Player.GetComponent<CircleCollider2D>();
@@ -212,6 +218,8 @@ public class GameTests : HostTest
         Assert.DoesNotContain("playerStaggerSound", Capture(() => far.SendMessage("OnTriggerEnter2D", circle)) + Run("wait 0.3"));
         Assert.False(far.GetComponent<StandingZombieScript>().activeEffect);
         Assert.Contains("sound played: playerStaggerSound", Capture(() => Place(Spawner.breakObsticle[1], 0, 0).SendMessage("OnTriggerEnter2D", circle)));
+        Place(Spawner.jumpObsticle[2], 5).GetComponent<SlowerScript>().hasStance = true;
+        Assert.DoesNotContain("Exception", Run("wait 0.2"));
     }
 
     [Fact]
@@ -267,7 +275,7 @@ public class GameTests : HostTest
         ServerManager.activeObject.UpdateProgressFunk(50);
         ServerManager.activeObject.UpdateProgressFunk(20);
         Assert.Equal(50, (int)Prefs["highScore"]);
-        Assert.Equal(50, (int)Prefs["total"]);
+        Assert.Equal(70, (int)Prefs["total"]);
 
         Seed(1);
         SignInAs("101 User 1");
@@ -297,6 +305,11 @@ public class GameTests : HostTest
         Assert.True(cam.camera.orthographicSize > 5.3f);
         Run("wait 2");
         Assert.Equal(5.3f, cam.camera.orthographicSize, 3);
+        cam.SendMessage("AnimateHit");
+        Run("wait 0.1");
+        cam.SendMessage("AnimateHit");
+        Run("wait 2");
+        Assert.Equal(5.3f, cam.camera.orthographicSize, 3);
     }
 
     [Fact]
@@ -317,6 +330,12 @@ public class GameTests : HostTest
         SceneKit.Set(spawner, "startTunnel", false);
         SpawnerScript.level = 30;
         Assert.All(Enumerable.Range(0, 4).Select(_ => Next()), p => Assert.Equal("Floor hard(Clone)", p.name));
+        // No piece fits the range: after all its tries the spawner keeps the fallback piece.
+        spawner.MinAndMaxHeight = new Vector2(1000, 2000);
+        var kept = Task.Run(Next);
+        Assert.True(kept.Wait(5000));
+        Assert.Equal("Floor up(Clone)", kept.Result.name);
+        spawner.MinAndMaxHeight = new Vector2(-50, 50);
 
         SceneKit.Set(spawner, "startTunnel", true);
         SpawnerScript.level = 1;
@@ -339,6 +358,16 @@ public class GameTests : HostTest
         Run("wait 0.6");
         Assert.NotEqual(loading, TextOf("LoadingStuff"));
         Assert.False(SystemMessaging.CheckForInternetConnection());
+        var clip = new GameObject("clip").AddComponent<Animation>();
+        clip.SetClip("Fade", 0.5f);
+        var extensions = typeof(MainMenuScript).Assembly.GetType("AnimationExtensions");
+        var ended = new List<string>();
+        foreach (var method in new[] { "Play", "Reverse" })
+            Find("Main Camera").GetComponent<MainMenuScript>().StartCoroutine((System.Collections.IEnumerator)extensions
+                .GetMethod(method, new[] { typeof(Animation), typeof(string), typeof(bool), typeof(Action<bool>) })
+                .Invoke(null, new object[] { clip, "Fade", true, (Action<bool>)(_ => ended.Add(method)) }));
+        Run("wait 0.7");
+        Assert.Equal(new[] { "Play", "Reverse" }, ended);
 
         StartRun();
         Assert.Equal(3100, Find("SkipText").renderer.material.renderQueue);

@@ -137,9 +137,10 @@ public class MenuTests : HostTest
     }
 
     [Fact]
-    public void LastWeeksRowIsZeroedAtSignIn()
+    public void LastWeeksRowIsZeroedAndABetterDeviceBestKeptAtSignIn()
     {
         Seed(1);
+        SetPrefs(new { FaceID = "101", highScore = 300, total = 1500 });
         var store = Store;
         Row(store, "HighScoreWeek", "101")["WeeklyDate"]["iso"] = DateTime.UtcNow.AddDays(-14).ToString("o");
         File.WriteAllText(StoreFile, store.ToJsonString());
@@ -149,6 +150,9 @@ public class MenuTests : HostTest
         Assert.Equal(0, (int)week["scoreWeekly"]);
         Assert.Equal(0, (int)week["totalWeekly"]);
         Assert.True(DateTime.Parse((string)week["WeeklyDate"]["iso"]) > DateTime.Now.AddDays(-1));
+        Assert.Equal(300, (int)Prefs["highScore"]);
+        Assert.Equal(1500, (int)Prefs["total"]);
+        Assert.Equal(300, (int)Row(Store, "HighScoreAllTime", "101")["score"]);
     }
 
     static List<(string rank, string name, string score, Color colour)> Rows() =>
@@ -218,6 +222,9 @@ public class MenuTests : HostTest
         Assert.False((bool)Call(menu, "ShouldScroll", 0.3f));
         Assert.True((bool)Call(menu, "ShouldScroll", -0.3f));
         ServerManager.activeObject.totalUserAllTime = ServerManager.activeObject.totalUserAllTime.Take(6).ToArray();
+        Call(menu, "ChangeSelection");
+        Assert.False((bool)Call(menu, "ShouldScroll", -0.3f));
+        ServerManager.activeObject.totalUserAllTime = null;
         Call(menu, "ChangeSelection");
         Assert.False((bool)Call(menu, "ShouldScroll", -0.3f));
     }

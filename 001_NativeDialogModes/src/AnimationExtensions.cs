@@ -126,6 +126,10 @@ internal static class AnimationExtensions  {
 		else
 		{
 			animation.Play(clipName);
+			// In game time the clip plays by itself; the callback follows once its length has passed.
+			yield return new WaitForSeconds(animation[clipName].length);
+			if(onComplete != null)
+				onComplete(true);
 		}
 
     }
@@ -153,7 +157,7 @@ internal static class AnimationExtensions  {
 
 				// Play, sample, then stop each frame poses the clip at a time running backwards
 				// while leaving it stopped between frames.
-				animation.Play();
+				animation.Play(clipName);
 				_currState.normalizedTime = 1f - _progressTime/_currState.length;
 				animation.Sample();
 				animation.Stop();
@@ -173,6 +177,18 @@ internal static class AnimationExtensions  {
 		
 			yield return null;
 		
+			if(onComplete != null)
+				onComplete(true);
+		}
+		else
+		{
+			// In game time the clip plays backwards from its end by itself, then the callback follows.
+			AnimationState _currState = animation[clipName];
+			_currState.speed = -1f;
+			_currState.normalizedTime = 1f;
+			animation.Play(clipName);
+			yield return new WaitForSeconds(_currState.length);
+			_currState.speed = 1f;
 			if(onComplete != null)
 				onComplete(true);
 		}

@@ -141,6 +141,7 @@ public class CameraFollow : MonoBehaviour
         // Rounded to two decimals; the intro and UI cameras copy this value so all three views
         // match.
         camera.orthographicSize = (float)Math.Round((double)noviize, 2) ;
+        restSize = camera.orthographicSize;
         GameObject.Find("Camera intro").camera.orthographicSize = camera.orthographicSize;
         uiCamera.orthographicSize = camera.orthographicSize;
 
@@ -388,6 +389,7 @@ public class CameraFollow : MonoBehaviour
 							GameObject.Find("ClickSound").audio.Play();
                         disableClick = true;
 
+                        StopCoroutine("AnimateEndCamera");
                         StartCoroutine("AnimateRetryCamera");
 
                         Invoke("LoadGame1", 1.1f);
@@ -466,9 +468,12 @@ public class CameraFollow : MonoBehaviour
     }
 
 
+    // The size set in Awake, which every hit pulse starts from and returns to.
+    float restSize;
+
     IEnumerator CameraSizeAnimation()
     {
-        float startSize = camera.orthographicSize;
+        float startSize = restSize;
 
         
 
@@ -574,9 +579,9 @@ public class CameraFollow : MonoBehaviour
 
         
 
-        // Lerp only closes a fraction of the gap each frame, so the loop ends when float rounding
-        // makes targetX equal the target.
-        while (targetX != endScreen.transform.position.x )
+        // Lerp only closes a fraction of the gap each frame and stalls just short of the target, so
+        // the loop ends once the camera is within 0.01 of it.
+        while (Mathf.Abs(endScreen.transform.position.x - transform.position.x) > 0.01f)
         {
 
             targetX = Mathf.Lerp(transform.position.x, endScreen.transform.position.x, speed * Time.deltaTime);

@@ -149,9 +149,8 @@ public class MainMenuScript : MonoBehaviour
             obj2.transform.GetChild(0).TextMesh().text = localUser.name;
             obj2.transform.GetChild(1).TextMesh().text = localUser.score.ToString();
             obj2.transform.name = localUser.fbID;
-            // Children past the last used index are removed. The loop stops above cIndex, so the
-            // child at index cIndex is kept.
-            for (int i = allFriends.Length-1; i > cIndex; i--)
+            // Children from cIndex, the first unused index, on are removed.
+            for (int i = allFriends.Length-1; i >= cIndex; i--)
             {
                 Destroy(allFriends[i]);
             }
@@ -197,7 +196,7 @@ public class MainMenuScript : MonoBehaviour
                     obj.transform.name = user.fbID;
                 }
             }
-            for (int i = holder.transform.childCount - 1; i > cIndex; i--)
+            for (int i = holder.transform.childCount - 1; i >= cIndex; i--)
             {
                 Destroy(holder.transform.GetChild(i).gameObject);
             }
@@ -239,7 +238,7 @@ public class MainMenuScript : MonoBehaviour
                     obj.transform.name = user.fbID;
                 }
             }
-            for (int i = holder.transform.childCount - 1; i > cIndex; i--)
+            for (int i = holder.transform.childCount - 1; i >= cIndex; i--)
             {
                 Destroy(holder.transform.GetChild(i).gameObject);
             }
@@ -277,7 +276,7 @@ public class MainMenuScript : MonoBehaviour
                     obj.transform.name = user.fbID;
                 }
             }
-            for (int i = holder.transform.childCount - 1; i > cIndex; i--)
+            for (int i = holder.transform.childCount - 1; i >= cIndex; i--)
             {
                 Destroy(holder.transform.GetChild(i).gameObject);
             }
@@ -294,7 +293,7 @@ public class MainMenuScript : MonoBehaviour
     /// <summary>
     /// Reorders the existing friend objects, each found by its fbID name, by the score for
     /// currentSort. This only covers entries in fbFriendListAT, so the local player's row is not
-    /// moved. GameObject.Find by id picks whichever scene object has that name first.
+    /// moved. Each row is looked up by id among the friends holder's own children.
     /// </summary>
     private void SortByScore()
     {
@@ -330,7 +329,7 @@ public class MainMenuScript : MonoBehaviour
 
             for (int i = 0; i < scores.Length; i++)
             {
-                GameObject.Find(scores[i].id).transform.localPosition = new Vector3(0, -i * 1.5f, 0);
+                GameObject.Find("LeaderBoardFriendsHolder").transform.FindChild(scores[i].id).localPosition = new Vector3(0, -i * 1.5f, 0);
             }
         }
     }
@@ -440,7 +439,9 @@ public class MainMenuScript : MonoBehaviour
                 Transform anHolder = GameObject.Find("LeaderBoardFriendsHolder").transform;
                 for (int i = 0; i < anHolder.childCount; i++)
                 {
-                    anHolder.GetChild(i).GetChild(1).TextMesh().text = ServerManager.activeObject.fbFriendListAT[anHolder.GetChild(i).name].scoreWeek.ToString();
+                    // The local player's row is named by an id that is not in the friend list.
+                    GameUser rowUser = ServerManager.activeObject.fbFriendListAT.ContainsKey(anHolder.GetChild(i).name) ? ServerManager.activeObject.fbFriendListAT[anHolder.GetChild(i).name] : ServerManager.activeObject.playerUser;
+                    anHolder.GetChild(i).GetChild(1).TextMesh().text = rowUser.scoreWeek.ToString();
                 }
             }
             SortByScore();
@@ -460,7 +461,9 @@ public class MainMenuScript : MonoBehaviour
                 Transform anHolder = GameObject.Find("LeaderBoardFriendsHolder").transform;
                 for (int i = 0; i < anHolder.childCount; i++)
                 {
-                    anHolder.GetChild(i).GetChild(1).TextMesh().text = ServerManager.activeObject.fbFriendListAT[anHolder.GetChild(i).name].scoreMonth.ToString();
+                    // The local player's row is named by an id that is not in the friend list.
+                    GameUser rowUser = ServerManager.activeObject.fbFriendListAT.ContainsKey(anHolder.GetChild(i).name) ? ServerManager.activeObject.fbFriendListAT[anHolder.GetChild(i).name] : ServerManager.activeObject.playerUser;
+                    anHolder.GetChild(i).GetChild(1).TextMesh().text = rowUser.scoreMonth.ToString();
                 }
             }
 
@@ -480,7 +483,9 @@ public class MainMenuScript : MonoBehaviour
                 Transform anHolder = GameObject.Find("LeaderBoardFriendsHolder").transform;
                 for (int i = 0; i < anHolder.childCount; i++)
                 {
-                    anHolder.GetChild(i).GetChild(1).TextMesh().text = ServerManager.activeObject.fbFriendListAT[anHolder.GetChild(i).name].score.ToString();
+                    // The local player's row is named by an id that is not in the friend list.
+                    GameUser rowUser = ServerManager.activeObject.fbFriendListAT.ContainsKey(anHolder.GetChild(i).name) ? ServerManager.activeObject.fbFriendListAT[anHolder.GetChild(i).name] : ServerManager.activeObject.playerUser;
+                    anHolder.GetChild(i).GetChild(1).TextMesh().text = rowUser.score.ToString();
                 }
             }
             SortByScore();
@@ -1128,7 +1133,8 @@ public class MainMenuScript : MonoBehaviour
     private bool ShouldScroll(float mov)
     {
         bool returnal = true;
-        if (scrolableUsers.Length < 6)
+        // No rows while the board is loading (scrolableUsers is null then).
+        if (scrolableUsers == null || scrolableUsers.Length < 6)
         {
             return false;
         }

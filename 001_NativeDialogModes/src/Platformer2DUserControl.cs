@@ -89,10 +89,10 @@ public class Platformer2DUserControl : MonoBehaviour
 
 
         // Slows time at 1.2 per real frame's deltaTime until it reaches 0; from 1 this takes about
-        // 0.83 s of scaled time.
+        // 0.83 s of real time.
         while (Time.timeScale > 0f)
         {
-            float help = Time.timeScale - 1.1999999f * Time.deltaTime;
+            float help = Time.timeScale - 1.1999999f * Time.unscaledDeltaTime;
             Time.timeScale = Mathf.Clamp01(help);
             yield return null;
 

@@ -175,6 +175,7 @@ public class PlatformerCharacter2D : MonoBehaviour
     {
         // Slow-motion ramps down to 0.3, holds, then ramps back up to 1; Time.timeScale is forced
         // to exactly 1 at the end so it never stays just below.
+        activePPZ = true;
         while (Time.timeScale > 0.3f)
         {
             Time.timeScale -= 12.6f * Time.deltaTime;
@@ -265,7 +266,7 @@ public class PlatformerCharacter2D : MonoBehaviour
             // Strengths multiply, so overlapping hits stack; ResetEffect later divides the same
             // factor back out.
             movementEffect *= effects.slowDownStrength;
-            StartCoroutine(ResetEffect(movementEffect, delayTime));
+            StartCoroutine(ResetEffect(effects.slowDownStrength, delayTime));
             anim.SetBool("Staggering", true);
             if (SoundManager.soundOn)
             {
@@ -291,6 +292,7 @@ public class PlatformerCharacter2D : MonoBehaviour
         {
             StopCoroutine("PingPongDeath");
             StopCoroutine("PingPongBreak");
+            StopCoroutine("PingPongGlass");
         }
         StartCoroutine("PingPongDeath");
     }
@@ -323,6 +325,7 @@ public class PlatformerCharacter2D : MonoBehaviour
         {
             StopCoroutine("PingPongBreak");
             StopCoroutine("PingPongDeath");
+            StopCoroutine("PingPongGlass");
         }
         StartCoroutine("PingPongBreak");
     }
@@ -358,7 +361,7 @@ public class PlatformerCharacter2D : MonoBehaviour
             Camera.main.SendMessage("AnimateHit");
             float delayTime = effects.slowDuration;
             movementEffect *= effects.slowDownStrength;
-            StartCoroutine(ResetEffect(movementEffect, delayTime));
+            StartCoroutine(ResetEffect(effects.slowDownStrength, delayTime));
             anim.SetBool("Staggering", true);
             if (SoundManager.soundOn)
             {
@@ -403,8 +406,8 @@ public class PlatformerCharacter2D : MonoBehaviour
     IEnumerator ResetEffect(float val, float dur)
     {
         yield return new WaitForSeconds(dur);
-        // Divides by the value movementEffect had once the hit was applied, not by the hit
-        // strength alone, so the clamp keeps the result within 0..1.
+        // Divides this hit's strength back out; the clamp keeps the result within 0..1 when a
+        // dash or jump has already reset movementEffect to 1.
         movementEffect /= val;
         movementEffect = Mathf.Clamp01(movementEffect);
         anim.SetBool("Staggering", false);
@@ -682,6 +685,7 @@ public class PlatformerCharacter2D : MonoBehaviour
                 // During a dash the double jump is put off until the dash has ended, with a small
                 // margin added.
                 StartCoroutine("Jump2", kickTemp + 2 * Time.deltaTime + .01f);
+                doubleJump = true;
             }
             else
             {

@@ -78,7 +78,7 @@ public class PlatformerZombie2D : MonoBehaviour
 	
 	/// <summary>
 	/// Sound picks one of two hit clips at random, but after two plays of the same clip in a row
-	/// the third is forced to clip 1. playOnce keeps a zombie from sounding twice.
+	/// the third switches to the other clip. playOnce keeps a zombie from sounding twice.
 	/// </summary>
 	void KillThis(){
 		
@@ -103,8 +103,8 @@ public class PlatformerZombie2D : MonoBehaviour
 					}else{
 						PlatformerCharacter2D.perZombie = 2;
 						PlatformerCharacter2D.randomZombie = 1;
-						GameObject.Find("playerHitZombieSound1").audio.pitch = Random.Range(0.9f,1.1f);
-						GameObject.Find("playerHitZombieSound1").audio.Play();
+						GameObject.Find("playerHitZombieSound2").audio.pitch = Random.Range(0.9f,1.1f);
+						GameObject.Find("playerHitZombieSound2").audio.Play();
 						
 					}
 				}else{
@@ -167,8 +167,8 @@ public class PlatformerZombie2D : MonoBehaviour
 			float lerpRatio =effects.slowDuration;
 			// Multiplied, so overlapping hits stack: two hits of 0.1 give 0.01.
 			movementEffect*= effects.slowDownStrength;
-			// Passes the slowed value, not the strength; ResetEffect divides by it.
-			StartCoroutine(ResetEffect(movementEffect, lerpRatio));
+			// Passes the strength; ResetEffect divides it back out.
+			StartCoroutine(ResetEffect(effects.slowDownStrength, lerpRatio));
 			anim.SetBool("Staggering",true);
 			
 			GameObject.Find("ZombieChasersControler").transform.SendMessage("ReleaseTheZombies");
@@ -187,8 +187,8 @@ public class PlatformerZombie2D : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Undoes one slow after dur seconds; clamped to at most 1 because dividing by a stacked value
-	/// can overshoot.
+	/// Undoes one slow after dur seconds; clamped to at most 1 because a kick's end may already have
+	/// reset the value to 1.
 	/// </summary>
 	IEnumerator ResetEffect(float val, float dur)
 	{

@@ -233,6 +233,8 @@ public class ScoreManager : MonoBehaviour {
 		if(nearestFriend.score<currentScore){
 			if(sviPrijatelji.Length>currentFriend){
 			nearestFriend = sviPrijatelji[currentFriend++];
+			// A download still running for the friend just passed is stopped, so it cannot land last.
+			StopCoroutine("GetTexture");
 			StartCoroutine("GetTexture");
 			friendDot1.transform.localPosition  = Vector3.right*(nearestFriend.score-currentScore)*0.016f;
 			if(nearestFriend.fbID==ServerManager.activeObject.userID){
@@ -288,12 +290,14 @@ public class ScoreManager : MonoBehaviour {
 				Debug.Log("Broken ALL TIME HIGH!");
 				brokenHigh = brokenHighMonthly = brokenHighWeekly = true;
 			}
-		}else if(brokenHighMonthly==false){
+		}
+		if(brokenHighMonthly==false){
 			if(currentScore>=highScoreMonthly){
 				Debug.Log("Broken Monthly HIGH!");
 				brokenHighMonthly = brokenHighWeekly = true;
 			}
-		}else if(brokenHighWeekly==false){
+		}
+		if(brokenHighWeekly==false){
 			if(currentScore>=highScoreWeekly){
 				Debug.Log("Broken Weekly HIGH!");
 				brokenHighWeekly = true;

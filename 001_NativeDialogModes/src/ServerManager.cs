@@ -570,7 +570,7 @@ public class ServerManager : MonoBehaviour {
             // found, so listeners may run several times per friend and in any order.
             query.FindAsync().ContinueWith(t =>
                {
-                 if (t.IsCompleted) {
+                 if (t.IsCompletedSuccessfully) {
 							var result = t.Result.ToList();
 							if (result.Count > 0 && result[0] != null) {
 								ParseObject hshS = result[0];
@@ -590,7 +590,7 @@ public class ServerManager : MonoBehaviour {
 
             query.FindAsync().ContinueWith(t =>
             {
-                if (t.IsCompleted)
+                if (t.IsCompletedSuccessfully)
                 {
                     var results = t.Result.ToList();
                     if (results.Count > 0 && results[0] != null)
@@ -623,7 +623,7 @@ public class ServerManager : MonoBehaviour {
 
             query.FindAsync().ContinueWith(t =>
             {
-                if (t.IsCompleted)
+                if (t.IsCompletedSuccessfully)
                 {
                     var results = t.Result.ToList();
                     if (results.Count > 0 && results[0] != null)
@@ -653,9 +653,14 @@ public class ServerManager : MonoBehaviour {
             GameObject.Find("Highscore").collider.enabled = true;
             Extensions.SpriteRenderer(GameObject.Find("Highscore")).color = new Color(0.79607844f, 1f, 0.75686276f);
 		}
-		// An existing all-time row overwrites the device best and total with the server values. A
-		// missing row is created from the device values instead.
+		// An existing all-time row and the device keep the larger best and total of the two, so a
+		// run recorded while logged out is not lost. A missing row is created from the device
+		// values instead.
 		if (highScoreObjectAllTime != null) {
+			highScoreObjectAllTime["score"] = Mathf.Max(highScoreObjectAllTime.Get<int>("score"), highScore);
+			highScoreObjectAllTime["total"] = Mathf.Max(highScoreObjectAllTime.Get<int>("total"), PlayerPrefs.GetInt("total"));
+			highScoreObjectAllTime.SaveAsync();
+			playerUser.total = highScoreObjectAllTime.Get<int>("total");
 			PlayerPrefs.SetInt("highScore",highScoreObjectAllTime.Get<int>("score"));
 			PlayerPrefs.SetInt("total",highScoreObjectAllTime.Get<int>("total"));	
 			PlayerPrefs.Save();
@@ -688,7 +693,7 @@ public class ServerManager : MonoBehaviour {
 			DateTime today = DateTime.Today;
 			DateTime startOfWeek = today.AddDays ((int)DateTime.Today.DayOfWeek * -1);
 			
-			if (startOfWeek <= weeklyDate) {
+			if (weeklyDate < startOfWeek) {
 				PlayerPrefs.DeleteKey("highScoreWeekly");
 			}
 			else {
@@ -721,7 +726,7 @@ public class ServerManager : MonoBehaviour {
 
         query.FindAsync().ContinueWith(t =>
         {
-            if (t.IsCompleted)
+            if (t.IsCompletedSuccessfully)
             {
                 var results = t.Result.ToList();
                 if (results.Count > 0)
@@ -729,7 +734,7 @@ public class ServerManager : MonoBehaviour {
                     if (results[0] != null)
 					{
 						highScoreObjectAllTime = results[0];
-						finished++;
+						System.Threading.Interlocked.Increment(ref finished);
 						playerUser.score = highScoreObjectAllTime.Get<int>("score");
 						// The best all-time score is the larger of the server value and the device
 						// value. A run recorded while logged out is then not lost on login.
@@ -747,7 +752,7 @@ public class ServerManager : MonoBehaviour {
                     highScoreObjectAllTime["playerName"] = firstName+" "+lastName;
                     highScoreObjectAllTime["userID"] = userID;
                     highScoreObjectAllTime.SaveAsync();
-					finished++;
+					System.Threading.Interlocked.Increment(ref finished);
 					playerUser.score = highScoreObjectAllTime.Get<int>("score");
 					playerUser.total = highScoreObjectAllTime.Get<int>("total");
                 }
@@ -765,7 +770,7 @@ public class ServerManager : MonoBehaviour {
 
         query.FindAsync().ContinueWith(t =>
         {
-            if (t.IsCompleted)
+            if (t.IsCompletedSuccessfully)
             {
                 var results = t.Result.ToList();
                 if (results.Count > 0)
@@ -773,7 +778,7 @@ public class ServerManager : MonoBehaviour {
                     if (results[0] != null)
 					{
 						highScoreObjectMonth = results[0];
-						finished++;
+						System.Threading.Interlocked.Increment(ref finished);
 						playerUser.scoreMonth = highScoreObjectMonth.Get<int>("scoreMonthly");
 						playerUser.totalMonth = highScoreObjectMonth.Get<int>("totalMonthly");
 					}
@@ -786,7 +791,7 @@ public class ServerManager : MonoBehaviour {
                     highScoreObjectMonth["scoreMonthly"] = 0;
 					highScoreObjectMonth["totalMonthly"] = 0;
                     highScoreObjectMonth.SaveAsync();
-					finished++;
+					System.Threading.Interlocked.Increment(ref finished);
 					playerUser.scoreMonth = 0;
 					playerUser.totalMonth = 0;
                 }
@@ -805,7 +810,7 @@ public class ServerManager : MonoBehaviour {
             
         query.FindAsync().ContinueWith(t =>
         {
-            if (t.IsCompleted)
+            if (t.IsCompletedSuccessfully)
             {
                 var results = t.Result.ToList();
                 if (results.Count > 0)
@@ -829,7 +834,7 @@ public class ServerManager : MonoBehaviour {
 						}
 						playerUser.scoreWeek = highScoreObjectWeek.Get<int>("scoreWeekly");
 						playerUser.totalWeek = highScoreObjectWeek.Get<int>("totalWeekly");
-						finished++;
+						System.Threading.Interlocked.Increment(ref finished);
 					}
                 }
                 else
@@ -843,7 +848,7 @@ public class ServerManager : MonoBehaviour {
                     highScoreObjectWeek.SaveAsync();
 					playerUser.scoreWeek = 0;
 					playerUser.totalWeek = 0;
-					finished++;
+					System.Threading.Interlocked.Increment(ref finished);
                 }
             }
             else if (t.IsFaulted || t.IsCanceled)
@@ -932,7 +937,7 @@ public class ServerManager : MonoBehaviour {
 				highScoreObjectMonth["userID"] = userID;
 				highScoreObjectMonth["scoreMonthly"] = highScore;
 				PlayerPrefs.SetInt("highScoreMonthly",highScore);
-				PlayerPrefs.SetInt("totalMonthly",highScoreObjectMonth.Get<int>("totalMonthly") + highScore);
+				PlayerPrefs.SetInt("totalMonthly",highScore);
 				PlayerPrefs.Save();
 				highScoreObjectMonth["totalMonthly"] = PlayerPrefs.GetInt("totalMonthly");
 				highScoreObjectMonth.SaveAsync();
@@ -963,20 +968,20 @@ public class ServerManager : MonoBehaviour {
 				highScoreObjectWeek["scoreWeekly"] = highScore;
 				highScoreObjectWeek["WeeklyDate"] = DateTime.Now;
 				PlayerPrefs.SetInt("highScoreWeekly",highScore);
-				PlayerPrefs.SetInt("totalWeekly",highScoreObjectWeek.Get<int>("totalWeekly") + highScore);
+				PlayerPrefs.SetInt("totalWeekly",highScore);
 				PlayerPrefs.Save();
 				highScoreObjectWeek["totalWeekly"] = PlayerPrefs.GetInt("totalWeekly");
 				highScoreObjectWeek.SaveAsync();
 			}
 		}
 		else {
-			// When not logged in, only the device prefs change, and only when the run beats the
-			// stored best.
+			// When not logged in, only the device prefs change: the total adds every run, the best
+			// only changes when beaten.
+			PlayerPrefs.SetInt("total",PlayerPrefs.GetInt("total") + highScore);
 			if (PlayerPrefs.GetInt("highScore") < highScore) {
-				PlayerPrefs.SetInt("total",PlayerPrefs.GetInt("total") + highScore);
 				PlayerPrefs.SetInt("highScore",highScore);
-				PlayerPrefs.Save();
 			}
+			PlayerPrefs.Save();
 		}
 	}
 }

@@ -117,8 +117,8 @@ public class SlowerScript : ObsticleScript {
                     {
                         PlatformerCharacter2D.perZombie = 2;
                         PlatformerCharacter2D.randomZombie = 1;
-                        GameObject.Find("playerHitZombieSound1").audio.pitch = Random.Range(0.9f, 1.1f);
-                        GameObject.Find("playerHitZombieSound1").audio.Play();
+                        GameObject.Find("playerHitZombieSound2").audio.pitch = Random.Range(0.9f, 1.1f);
+                        GameObject.Find("playerHitZombieSound2").audio.Play();
                     }
                 }
                 else
@@ -166,7 +166,7 @@ public class SlowerScript : ObsticleScript {
     /// </summary>
     void Update()
     {
-        if (hasStance)
+        if (hasStance && tipPrepreke == TipPrepreke.Zombie)
         {
             if (!inStance)
             {

@@ -101,9 +101,8 @@ public class SpawnerScript : MonoBehaviour
                         // 10: draws from 7..9, so 7 is easy and 8 or 9 are medium.
                         int levelstart = level;
                         int levelend = 0;
-                        // The level > 17 branch is never reached because level > 7 is tested
-                        // first, so levelend stays level - 3.
-                        if (level > 7)
+                        // Above level 17 the range widens to the last 10 levels.
+                        if (level > 7 && level <= 17)
                             levelend = level - 3;
                         else if (level > 17)
                             levelend = level - 10;
@@ -124,7 +123,7 @@ public class SpawnerScript : MonoBehaviour
                         {
                             rr = continueTunnelMedium[Random.Range(0, continueTunnelMedium.Length)];
                             tempokusaj++;
-                            if (tempokusaj > tereniMedium.Length)
+                            if (tempokusaj > continueTunnelMedium.Length)
                             {
                                 mediumzavrsen = true;
                             }
@@ -141,6 +140,7 @@ public class SpawnerScript : MonoBehaviour
                         else
                         {
                             rr = tereni[0];
+                            tempokusaj++;
                         }
                         // After more tries than all pools hold together the last pick is kept even
                         // if it breaks the height range.
@@ -153,7 +153,7 @@ public class SpawnerScript : MonoBehaviour
                     {
                         int levelstart = level;
                         int levelend = 0;
-                        if (level > 7)
+                        if (level > 7 && level <= 17)
                             levelend = level - 3;
                         else if (level > 17)
                             levelend = level - 10;
@@ -188,6 +188,7 @@ public class SpawnerScript : MonoBehaviour
                         else
                         {
                             rr = tereni[0];
+                            tempokusaj++;
                         }
                         if (tempokusaj > endTunnelHard.Length + endTunnel.Length + endTunnelMedium.Length)
                         {
@@ -199,7 +200,7 @@ public class SpawnerScript : MonoBehaviour
                 {
                     int levelstart = level;
                     int levelend = 0;
-                    if (level > 7)
+                    if (level > 7 && level <= 17)
                         levelend = level - 3;
                     else if (level > 17)
                         levelend = level - 10;
@@ -235,6 +236,7 @@ public class SpawnerScript : MonoBehaviour
                     else
                     {
                         rr = tereni[0];
+                        tempokusaj++;
                     }
                     if (tempokusaj > tereniHard.Length + tereni.Length + tereniMedium.Length)
                     {
@@ -303,7 +305,7 @@ public class SpawnerScript : MonoBehaviour
                         {
                             int levelstart = level;
                             int levelend = 0;
-                            if (level > 7)
+                            if (level > 7 && level <= 17)
                                 levelend = level - 3;
                             else if (level > 17)
                                 levelend = level - 10;
@@ -321,7 +323,7 @@ public class SpawnerScript : MonoBehaviour
                             {
                                 rr = continueTunnelMedium[Random.Range(0, continueTunnelMedium.Length)];
                                 tempokusaj++;
-                                if (tempokusaj > tereniMedium.Length)
+                                if (tempokusaj > continueTunnelMedium.Length)
                                 {
                                     mediumzavrsen = true;
                                 }
@@ -338,6 +340,7 @@ public class SpawnerScript : MonoBehaviour
                             else
                             {
                                 rr = tereni[0];
+                                tempokusaj++;
                             }
                             if (tempokusaj > (continueTunnelHard.Length + continueTunnel.Length + continueTunnelMedium.Length))
                             {
@@ -348,7 +351,7 @@ public class SpawnerScript : MonoBehaviour
                         {
                             int levelstart = level;
                             int levelend = 0;
-                            if (level > 7)
+                            if (level > 7 && level <= 17)
                                 levelend = level - 3;
                             else if (level > 17)
                                 levelend = level - 10;
@@ -383,6 +386,7 @@ public class SpawnerScript : MonoBehaviour
                             else
                             {
                                 rr = tereni[0];
+                                tempokusaj++;
                             }
                             if (tempokusaj > endTunnelHard.Length + endTunnel.Length + endTunnelMedium.Length)
                             {
@@ -394,7 +398,7 @@ public class SpawnerScript : MonoBehaviour
                     {
                         int levelstart = level;
                         int levelend = 0;
-                        if (level > 7)
+                        if (level > 7 && level <= 17)
                             levelend = level - 3;
                         else if (level > 17)
                             levelend = level - 10;
@@ -429,6 +433,7 @@ public class SpawnerScript : MonoBehaviour
                         else
                         {
                             rr = tereni[0];
+                            tempokusaj++;
                         }
                         if (tempokusaj > tereniHard.Length + tereni.Length + tereniMedium.Length)
                         {

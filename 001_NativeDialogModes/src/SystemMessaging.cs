@@ -8,6 +8,7 @@ public class SystemMessaging : MonoBehaviour {
 
     TextMesh systemText;
     Animator systemAnimator;
+    bool showing;
 
     /// <summary>
     /// Set in Start, so calls before then find it null.
@@ -56,12 +57,16 @@ public class SystemMessaging : MonoBehaviour {
     /// </summary>
     IEnumerator QueueMessage(string msg)
     {
-        while (systemAnimator.GetCurrentAnimatorStateInfo(0).IsName("SystemMesage"))
+        while (showing || systemAnimator.GetCurrentAnimatorStateInfo(0).IsName("SystemMesage"))
         {
             yield return new WaitForSeconds(0.5f);
         }
+        // Held until the next frame, when the state just played reads as current, so waiters that
+        // wake together do not all take the box.
+        showing = true;
         systemAnimator.Play("SystemMesage");
         systemText.text = msg;
         yield return null;
+        showing = false;
     }
 }

@@ -43,7 +43,7 @@ public class ZombieFollow : MonoBehaviour
             if (Random.Range (0, 100) > 95)      vl = -vl;
         }
     }
-    public void  MovementController (string what){
+    public void  MovementController (Pozicija what){
         StartCoroutine("SetPosition",  what);
     }
 	IEnumerator  SetPosition (Pozicija po){

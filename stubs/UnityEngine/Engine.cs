@@ -416,6 +416,7 @@ namespace UnityEngine
     {
         public static float time => (float)Engine.time;
         public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime => 1f / 60f;
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup => (float)Stopwatch.GetTimestamp() / Stopwatch.Frequency;
     }
