@@ -430,6 +430,15 @@ public class MainMenuScript : MonoBehaviour
         }
 
     }
+    /// <summary>
+    /// The friend a row is named after, or the local player, whose row is named by an id that is not
+    /// in the friend list.
+    /// </summary>
+    private GameUser FriendOrPlayer(string id)
+    {
+        GameUser friend;
+        return ServerManager.activeObject.fbFriendListAT.TryGetValue(id, out friend) ? friend : ServerManager.activeObject.playerUser;
+    }
     private void ChangeIntoWeek()
     {
         if (FriendsBoard)
@@ -439,9 +448,7 @@ public class MainMenuScript : MonoBehaviour
                 Transform anHolder = GameObject.Find("LeaderBoardFriendsHolder").transform;
                 for (int i = 0; i < anHolder.childCount; i++)
                 {
-                    // The local player's row is named by an id that is not in the friend list.
-                    GameUser rowUser = ServerManager.activeObject.fbFriendListAT.ContainsKey(anHolder.GetChild(i).name) ? ServerManager.activeObject.fbFriendListAT[anHolder.GetChild(i).name] : ServerManager.activeObject.playerUser;
-                    anHolder.GetChild(i).GetChild(1).TextMesh().text = rowUser.scoreWeek.ToString();
+                    anHolder.GetChild(i).GetChild(1).TextMesh().text = FriendOrPlayer(anHolder.GetChild(i).name).scoreWeek.ToString();
                 }
             }
             SortByScore();
@@ -461,9 +468,7 @@ public class MainMenuScript : MonoBehaviour
                 Transform anHolder = GameObject.Find("LeaderBoardFriendsHolder").transform;
                 for (int i = 0; i < anHolder.childCount; i++)
                 {
-                    // The local player's row is named by an id that is not in the friend list.
-                    GameUser rowUser = ServerManager.activeObject.fbFriendListAT.ContainsKey(anHolder.GetChild(i).name) ? ServerManager.activeObject.fbFriendListAT[anHolder.GetChild(i).name] : ServerManager.activeObject.playerUser;
-                    anHolder.GetChild(i).GetChild(1).TextMesh().text = rowUser.scoreMonth.ToString();
+                    anHolder.GetChild(i).GetChild(1).TextMesh().text = FriendOrPlayer(anHolder.GetChild(i).name).scoreMonth.ToString();
                 }
             }
 
@@ -483,9 +488,7 @@ public class MainMenuScript : MonoBehaviour
                 Transform anHolder = GameObject.Find("LeaderBoardFriendsHolder").transform;
                 for (int i = 0; i < anHolder.childCount; i++)
                 {
-                    // The local player's row is named by an id that is not in the friend list.
-                    GameUser rowUser = ServerManager.activeObject.fbFriendListAT.ContainsKey(anHolder.GetChild(i).name) ? ServerManager.activeObject.fbFriendListAT[anHolder.GetChild(i).name] : ServerManager.activeObject.playerUser;
-                    anHolder.GetChild(i).GetChild(1).TextMesh().text = rowUser.score.ToString();
+                    anHolder.GetChild(i).GetChild(1).TextMesh().text = FriendOrPlayer(anHolder.GetChild(i).name).score.ToString();
                 }
             }
             SortByScore();

@@ -168,7 +168,7 @@ namespace UnityEngine
             while (now < nextFrameAt) { Thread.Sleep(1); now = clock.Elapsed.TotalMilliseconds; }
             nextFrameAt = Math.Max(now, nextFrameAt) + 1000.0 / 60.0;
             frame++;
-            Time.deltaTime = 1f / 60f * Time.timeScale;
+            Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
             time += Time.deltaTime;
 
             foreach (var mb in Behaviours())
