@@ -140,7 +140,7 @@ public class CameraFollow : MonoBehaviour
         uiCamera = GameObject.Find("Camera intrefejs").camera;
         // Rounded to two decimals; the intro and UI cameras copy this value so all three views
         // match.
-        camera.orthographicSize = (float)Math.Round((double)noviize, 2) ;
+        camera.orthographicSize = (float)Math.Round(noviize, 2) ;
         restSize = camera.orthographicSize;
         GameObject.Find("Camera intro").camera.orthographicSize = camera.orthographicSize;
         uiCamera.orthographicSize = camera.orthographicSize;
@@ -175,7 +175,6 @@ public class CameraFollow : MonoBehaviour
         // X correction is a fraction of the view's half-width (orthographicSize * aspect), so the
         // player keeps the same relative screen offset on any aspect ratio.
         cameraCorrectionPosition = new Vector3(Camera.main.orthographicSize * Camera.main.aspect * cameraCorrection.x, cameraCorrection.y, 0);
-        playerPosition = player.position + cameraCorrectionPosition;
         playerPosition = player.position + cameraCorrectionPosition;
 
         stTime = Time.time;
@@ -283,10 +282,9 @@ public class CameraFollow : MonoBehaviour
 
 		ScoreManager.activeObject.EnableScore ();
 
-		bool x = false;
-		Platformer2DUserControl.disableKick = x;
-		Platformer2DUserControl.disableSlide = x;
-		Platformer2DUserControl.disableJump = x;
+		Platformer2DUserControl.disableKick = false;
+		Platformer2DUserControl.disableSlide = false;
+		Platformer2DUserControl.disableJump = false;
         
 	}
 
@@ -433,7 +431,7 @@ public class CameraFollow : MonoBehaviour
         // by 0.6 per second.
         while ((tmt + 1.7f) > Time.time)
         {
-            targetX = Mathf.MoveTowards(transform.position.x, (transform as Transform).position.x + 10f, speed);
+            targetX = Mathf.MoveTowards(transform.position.x, transform.position.x + 10f, speed);
             Vector3 newPosition = new Vector3(targetX, transform.position.y, transform.position.z);
             deltaPosition = newPosition - transform.position;
             transform.position = newPosition;
@@ -550,8 +548,8 @@ public class CameraFollow : MonoBehaviour
         // twice.
         if (!endGame)
         {
-            Extensions.TextMesh(GameObject.Find("ScoreTxt")).text = "SCORE: " + ScoreManager.activeObject.currentScore + "M";
-            Extensions.TextMesh(GameObject.Find("BestScoreTxt")).text = "BEST: " + ScoreManager.activeObject.highScore + "M";
+            GameObject.Find("ScoreTxt").TextMesh().text = "SCORE: " + ScoreManager.activeObject.currentScore + "M";
+            GameObject.Find("BestScoreTxt").TextMesh().text = "BEST: " + ScoreManager.activeObject.highScore + "M";
             // The end screen is placed 20 units right of the camera, and AnimateEndCamera slides
             // the camera over to it.
             endScreen.transform.position = this.transform.position + new Vector3(20f, 0, 3f);

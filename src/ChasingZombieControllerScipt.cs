@@ -68,8 +68,6 @@ public class ChasingZombieControllerScipt : MonoBehaviour {
 
     void StopAttack()
     {
-        int caaunt = 0;
-
         if (SoundManager.soundOn)
         {
             GameObject.Find("chasingZombieSound").audio.Stop();
@@ -79,7 +77,6 @@ public class ChasingZombieControllerScipt : MonoBehaviour {
         foreach (ZombieFollow zombie in zombies)
         {
             zombie.lateInterval += 0.15f;
-            caaunt++;
         }
     }
 

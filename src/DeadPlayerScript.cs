@@ -118,11 +118,11 @@ public class DeadPlayerScript : MonoBehaviour {
                     transform.parent.Translate(0.7f, 0f, 0f);
                 }
             }
-            plDead.renderer.enabled = true;
+            plDead.enabled = true;
         }
         else
         {
-            plDead.renderer.enabled = false;
+            plDead.enabled = false;
             hole = true;
         }
     }

@@ -126,7 +126,7 @@ public class DisableCameraScript : MonoBehaviour
 
     void dd()
     {
-        Camera.main.camera.enabled = false;
+        Camera.main.enabled = false;
         GameObject.Find("KARAKTER").Animator().Play("New State");
     }
 

@@ -92,8 +92,7 @@ public class Platformer2DUserControl : MonoBehaviour
         // 0.83 s of real time.
         while (Time.timeScale > 0f)
         {
-            float help = Time.timeScale - 1.1999999f * Time.unscaledDeltaTime;
-            Time.timeScale = Mathf.Clamp01(help);
+            Time.timeScale = Mathf.Clamp01(Time.timeScale - 1.1999999f * Time.unscaledDeltaTime);
             yield return null;
 
         }

@@ -154,9 +154,9 @@ public class PlatformerCharacter2D : MonoBehaviour
             // Scales every force by how far gravityScale has grown since SpeedUp started; e.g.
             // gravity 4 at start and 6 now gives 1 + (1.5 - 1) / 2.5 = 1.2.
             speedUpFactor = 1f * (1 + (GetComponent<Rigidbody2D>().gravityScale / grvScale - 1) / 2.5f);
-            jumpForce = jmpForce * (1 + (GetComponent<Rigidbody2D>().gravityScale / grvScale - 1) / 2.5f); ;
-            doubleJumpForce = djmpForce * (1 + (GetComponent<Rigidbody2D>().gravityScale / grvScale - 1) / 2.5f); ;
-            slideForce = sldForce * (1 + (GetComponent<Rigidbody2D>().gravityScale / grvScale - 1) / 2.5f); ;
+            jumpForce = jmpForce * (1 + (GetComponent<Rigidbody2D>().gravityScale / grvScale - 1) / 2.5f);
+            doubleJumpForce = djmpForce * (1 + (GetComponent<Rigidbody2D>().gravityScale / grvScale - 1) / 2.5f);
+            slideForce = sldForce * (1 + (GetComponent<Rigidbody2D>().gravityScale / grvScale - 1) / 2.5f);
             strikeForce = strkForce * (1 + (GetComponent<Rigidbody2D>().gravityScale / grvScale - 1) / 2.5f);
         }
         yield return null;
@@ -387,7 +387,7 @@ public class PlatformerCharacter2D : MonoBehaviour
 
     void ChangeColor(Color dd)
     {
-        Extensions.SpriteRenderer(transform).color = dd;
+        transform.SpriteRenderer().color = dd;
     }
 
     public void KickEnd()

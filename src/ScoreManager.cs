@@ -73,14 +73,12 @@ public class ScoreManager : MonoBehaviour {
 				Array.Sort(sviPrijatelji, delegate(GameUser user1, GameUser user2) {return user1.score.CompareTo(user2.score);});
 				
 				}else{
-					sviPrijatelji=null;
 					sviPrijatelji = new GameUser[1];
 					sviPrijatelji[0] = new GameUser(PlayerPrefs.GetInt("highScore"),"11111","Kenny",string.Empty);
 					friendDot2.SetActive(false);
 					friendDot3.SetActive(false);
 				}
 			}else{
-				sviPrijatelji=null;
 					sviPrijatelji = new GameUser[1];
 					sviPrijatelji[0] = new GameUser(PlayerPrefs.GetInt("highScore"),"11111","Kenny",string.Empty);
 					friendDot2.SetActive(false);

@@ -648,10 +648,10 @@ public class ServerManager : MonoBehaviour {
 		
 		// Re-enables and recolours the menu's high score button once server data is in.
 		if (Application.loadedLevelName == "Menu") {
-            Extensions.TextMesh(GameObject.Find("Highscore").transform.GetChild(0)).color = Color.white;
-            Extensions.TextMesh(GameObject.Find("Highscore").transform.GetChild(1)).color = Color.black;
+            GameObject.Find("Highscore").transform.GetChild(0).TextMesh().color = Color.white;
+            GameObject.Find("Highscore").transform.GetChild(1).TextMesh().color = Color.black;
             GameObject.Find("Highscore").collider.enabled = true;
-            Extensions.SpriteRenderer(GameObject.Find("Highscore")).color = new Color(0.79607844f, 1f, 0.75686276f);
+            GameObject.Find("Highscore").SpriteRenderer().color = new Color(0.79607844f, 1f, 0.75686276f);
 		}
 		// An existing all-time row and the device keep the larger best and total of the two, so a
 		// run recorded while logged out is not lost. A missing row is created from the device
@@ -677,7 +677,6 @@ public class ServerManager : MonoBehaviour {
 		if (highScoreObjectMonth != null) {
 			PlayerPrefs.SetInt("highScoreMonthly",highScoreObjectMonth.Get<int>("scoreMonthly"));
 			PlayerPrefs.SetInt("totalMonthly",highScoreObjectMonth.Get<int>("totalMonthly"));
-			PlayerPrefs.Save();
 			PlayerPrefs.Save();
 		}
 		else {

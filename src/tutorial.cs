@@ -10,10 +10,9 @@ public class endTriggerScript : MonoBehaviour
 		// Only the player's box collider counts, so other colliders on the player do not fire the
 		// trigger twice.
 		if(other.tag == "Player" && other.GetType().ToString() == "UnityEngine.BoxCollider2D"){
-			bool a = false;
-			Platformer2DUserControl.disableKick = a;
-			Platformer2DUserControl.disableSlide = a;
-			Platformer2DUserControl.disableJump = a;
+			Platformer2DUserControl.disableKick = false;
+			Platformer2DUserControl.disableSlide = false;
+			Platformer2DUserControl.disableJump = false;
 			ScoreManager.activeObject.EnableScore();
 			CameraFollow.tutorijalBool = false;
 			// The trigger is disabled so it fires only once.
