@@ -47,7 +47,7 @@ public class CameraFollow : MonoBehaviour
     PlatformerCharacter2D plControler;
     Camera uiCamera;
 
-    float mnozioc;
+    float scaleFactor;
 
     GameObject endScreen;
     Vector3 scaleSave;
@@ -116,31 +116,31 @@ public class CameraFollow : MonoBehaviour
 
         // Scale factor relative to a 16:9 screen: 1.7777778 / aspect. A 16:9 screen gives 1, a 4:3
         // screen (1.333) gives about 1.333, so narrower screens enlarge the UI and view.
-        mnozioc = 1.7777778f/camera.aspect ;
-        endScreen.transform.localScale = endScreen.transform.localScale*mnozioc ;
+        scaleFactor = 1.7777778f/camera.aspect ;
+        endScreen.transform.localScale = endScreen.transform.localScale*scaleFactor ;
 
-        GameObject.Find("Tutorial ruka holder").transform.Translate (new Vector3(0,1.4f - 1.4f * mnozioc * mnozioc, 0));
-        GameObject.Find("Ekran se pali").transform.localScale = GameObject.Find("Ekran se pali").transform.localScale*mnozioc ;
-        transform.FindChild("SPLAAAAT").localScale = Vector3.one * mnozioc;
-        GameObject.Find("OkvirHolder").transform.localScale = Vector3.one * mnozioc;
+        GameObject.Find("Tutorial ruka holder").transform.Translate (new Vector3(0,1.4f - 1.4f * scaleFactor * scaleFactor, 0));
+        GameObject.Find("Ekran se pali").transform.localScale = GameObject.Find("Ekran se pali").transform.localScale*scaleFactor ;
+        transform.FindChild("SPLAAAAT").localScale = Vector3.one * scaleFactor;
+        GameObject.Find("OkvirHolder").transform.localScale = Vector3.one * scaleFactor;
         // Orthographic size grows with the same factor from a base of 5.3, e.g. 5.3 * 1.333 ≈ 7.07
         // on a 4:3 screen.
-        float noviize = 5.3f * mnozioc;
+        float newSize = 5.3f * scaleFactor;
 
         // The old Y correction is kept so the camera can be shifted by exactly the change in
         // correction below.
-        float yy =cameraCorrection.y;
+        float oldCorrectionY =cameraCorrection.y;
 
-        // Y correction is multiplied by mnozioc squared (noviize / 5.3 is mnozioc again), e.g.
-        // 1.333² ≈ 1.78 on a 4:3 screen.
-        cameraCorrection = new Vector2(cameraCorrection.x, mnozioc * noviize * cameraCorrection.y / 5.3f);
+        // Y correction is multiplied by scaleFactor squared (newSize / 5.3 is scaleFactor again),
+        // e.g. 1.333² ≈ 1.78 on a 4:3 screen.
+        cameraCorrection = new Vector2(cameraCorrection.x, scaleFactor * newSize * cameraCorrection.y / 5.3f);
       
-        transform.Translate (new Vector3(0, cameraCorrection.y-yy, 0));
+        transform.Translate (new Vector3(0, cameraCorrection.y-oldCorrectionY, 0));
 
         uiCamera = GameObject.Find("Camera intrefejs").camera;
         // Rounded to two decimals; the intro and UI cameras copy this value so all three views
         // match.
-        camera.orthographicSize = (float)Math.Round(noviize, 2) ;
+        camera.orthographicSize = (float)Math.Round(newSize, 2) ;
         restSize = camera.orthographicSize;
         GameObject.Find("Camera intro").camera.orthographicSize = camera.orthographicSize;
         uiCamera.orthographicSize = camera.orthographicSize;
@@ -333,16 +333,16 @@ public class CameraFollow : MonoBehaviour
 	/// After the delay xSmooth drops to 1 and rises by 0.02 per frame back to its value, e.g. 8 is
 	/// reached after 350 frames, so the camera catches up gradually.
 	/// </summary>
-	IEnumerator SetXSmooth(float ttt)
+	IEnumerator SetXSmooth(float delay)
 	{
-		yield return new WaitForSeconds(ttt);
-		var np = xSmooth;
+		yield return new WaitForSeconds(delay);
+		var targetSmooth = xSmooth;
 		xSmooth = 1f ;
-		while (xSmooth <np) {
+		while (xSmooth <targetSmooth) {
 			xSmooth += 0.02f;
 			yield return null;
 		}
-		xSmooth = np;
+		xSmooth = targetSmooth;
 		
 		
 	}
@@ -421,15 +421,15 @@ public class CameraFollow : MonoBehaviour
         yield return null;
         float speed = 0.03f;
         float targetX = 0f;
-        float tmt = Time.time;
-        GameObject ddd = GameObject.Find("Pozadina NEBO");
-        ddd.GetComponent<PomerajPlanaScript>().enabled = false;
+        float startTime = Time.time;
+        GameObject sky = GameObject.Find("Pozadina NEBO");
+        sky.GetComponent<PomerajPlanaScript>().enabled = false;
         // The sky background is parented to the camera so it moves with it instead of being
         // scrolled by its own script.
-        ddd.transform.parent = transform;
+        sky.transform.parent = transform;
         // Runs for 1.7 s, moving right with a step that starts at 0.03 units per frame and grows
         // by 0.6 per second.
-        while ((tmt + 1.7f) > Time.time)
+        while ((startTime + 1.7f) > Time.time)
         {
             targetX = Mathf.MoveTowards(transform.position.x, transform.position.x + 10f, speed);
             Vector3 newPosition = new Vector3(targetX, transform.position.y, transform.position.z);
@@ -595,7 +595,7 @@ public class CameraFollow : MonoBehaviour
 
     }
 
-    float fl = 1;
+    float yVelocity = 1;
 
     void TrackPlayer()
     {
@@ -610,13 +610,13 @@ public class CameraFollow : MonoBehaviour
         {
 			// The vertical target is raised by a third of the current floor height; airborne, the
 			// max speed is divided by yMovement so jumps move the camera less.
-			targetY = Mathf.SmoothDamp(transform.position.y, (playerPosition.y+plControler.currentFloor.currentHeight/3.0f), ref fl, Time.deltaTime,ySmooth  );
+			targetY = Mathf.SmoothDamp(transform.position.y, (playerPosition.y+plControler.currentFloor.currentHeight/3.0f), ref yVelocity, Time.deltaTime,ySmooth  );
 
 
         }
         else
         {
-			targetY = Mathf.SmoothDamp(transform.position.y, (playerPosition.y+plControler.currentFloor.currentHeight/3.0f), ref fl, Time.deltaTime,ySmooth/yMovement );
+			targetY = Mathf.SmoothDamp(transform.position.y, (playerPosition.y+plControler.currentFloor.currentHeight/3.0f), ref yVelocity, Time.deltaTime,ySmooth/yMovement );
         }
 
 

@@ -16,16 +16,16 @@ public class ChasingZombieControllerScipt : MonoBehaviour {
     {
         // Index kept alongside the foreach so each zombie's starting interval lands in the
         // matching slot of zombieIntervals.
-        int caaunt = 0;
+        int index = 0;
         zombieIntervals = new float[zombies.Length];
         foreach (ZombieFollow zombie in zombies)
         {
             // The baseline is recorded before the 0.15 offset is added; PrepareZombies later eases
             // each zombie back down to this value.
-            zombieIntervals[caaunt] = zombie.lateInterval;
+            zombieIntervals[index] = zombie.lateInterval;
             zombie.lateInterval += 0.15f;
             zombie.enabled = true;
-            caaunt++;
+            index++;
         }
     }
 

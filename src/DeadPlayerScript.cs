@@ -93,27 +93,27 @@ public class DeadPlayerScript : MonoBehaviour {
     {
         // Casts down from y = 15 over 30 units, covering y from 15 to -15, and hits only
         // standOnWhat layers.
-        RaycastHit2D hity = Physics2D.Raycast(new Vector2(transform.parent.position.x, 15f), -Vector2.up, 30f, standOnWhat);
-        if (hity.collider != null)
+        RaycastHit2D hit = Physics2D.Raycast(new Vector2(transform.parent.position.x, 15f), -Vector2.up, 30f, standOnWhat);
+        if (hit.collider != null)
         {
             // Turns the surface normal into a tilt in degrees, clamped to ±14 so the body never
             // leans steeply.
-            float zz = -(Mathf.Atan2(hity.normal.x, hity.normal.y) * Mathf.Rad2Deg);
-            zz = Mathf.Clamp(zz, -14, 14);
-            transform.parent.FindChild("player").rotation = Quaternion.Euler(0, 0, zz);
+            float tilt = -(Mathf.Atan2(hit.normal.x, hit.normal.y) * Mathf.Rad2Deg);
+            tilt = Mathf.Clamp(tilt, -14, 14);
+            transform.parent.FindChild("player").rotation = Quaternion.Euler(0, 0, tilt);
 
             hole = false;
-			transform.parent.position = new Vector3(transform.parent.position.x, hity.point.y, -5f);
+			transform.parent.position = new Vector3(transform.parent.position.x, hit.point.y, -5f);
 
             // If there is no ground 1 unit to the left, the marker is on a ledge edge. It is
             // nudged right by 0.7 up to twice, 1.4 at most.
-            hity = Physics2D.Raycast(new Vector2(transform.parent.position.x - 1, 15f), -Vector2.up, 30f, standOnWhat);
-            if (hity.collider == null)
+            hit = Physics2D.Raycast(new Vector2(transform.parent.position.x - 1, 15f), -Vector2.up, 30f, standOnWhat);
+            if (hit.collider == null)
             {
                 transform.parent.Translate(0.7f, 0f, 0f);
 
-                hity = Physics2D.Raycast(new Vector2(transform.parent.position.x - 1, 15f), -Vector2.up, 30f, standOnWhat);
-                if (hity.collider == null)
+                hit = Physics2D.Raycast(new Vector2(transform.parent.position.x - 1, 15f), -Vector2.up, 30f, standOnWhat);
+                if (hit.collider == null)
                 {
                     transform.parent.Translate(0.7f, 0f, 0f);
                 }

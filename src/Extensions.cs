@@ -6,56 +6,56 @@ using UnityEngine;
 /// </summary>
 static class Extensions
 {
-    public static Animator Animator(this GameObject getAnimaatora)
+    public static Animator Animator(this GameObject gameObject)
     {
-        return getAnimaatora.GetComponent<Animator>();
+        return gameObject.GetComponent<Animator>();
     }
 
-    public static TextMesh TextMesh(this GameObject getAnimaatora)
+    public static TextMesh TextMesh(this GameObject gameObject)
     {
-        return getAnimaatora.GetComponent<TextMesh>();
+        return gameObject.GetComponent<TextMesh>();
     }
 
-    public static SpriteRenderer SpriteRenderer(this GameObject getAnimaatora)
+    public static SpriteRenderer SpriteRenderer(this GameObject gameObject)
     {
-        return getAnimaatora.GetComponent<SpriteRenderer>();
+        return gameObject.GetComponent<SpriteRenderer>();
     }
 
-    public static FloorScript FloorScript(this GameObject getAnimaatora)
+    public static FloorScript FloorScript(this GameObject gameObject)
     {
-        return getAnimaatora.GetComponent<FloorScript>();
+        return gameObject.GetComponent<FloorScript>();
     }
 
-    public static CameraFollow CameraFollow(this GameObject getAnimaatora)
+    public static CameraFollow CameraFollow(this GameObject gameObject)
     {
-        return getAnimaatora.GetComponent<CameraFollow>();
+        return gameObject.GetComponent<CameraFollow>();
     }
 
     /// <summary>
     /// Transform overloads mirror the GameObject ones, so call sites can use either.
     /// </summary>
-    public static Animator Animator(this Transform getAnimaatora)
+    public static Animator Animator(this Transform transform)
     {
-        return getAnimaatora.GetComponent<Animator>();
+        return transform.GetComponent<Animator>();
     }
 
-    public static TextMesh TextMesh(this Transform getAnimaatora)
+    public static TextMesh TextMesh(this Transform transform)
     {
-        return getAnimaatora.GetComponent<TextMesh>();
+        return transform.GetComponent<TextMesh>();
     }
 
-    public static SpriteRenderer SpriteRenderer(this Transform getAnimaatora)
+    public static SpriteRenderer SpriteRenderer(this Transform transform)
     {
-        return getAnimaatora.GetComponent<SpriteRenderer>();
+        return transform.GetComponent<SpriteRenderer>();
     }
 
-    public static FloorScript FloorScript(this Transform getAnimaatora)
+    public static FloorScript FloorScript(this Transform transform)
     {
-        return getAnimaatora.GetComponent<FloorScript>();
+        return transform.GetComponent<FloorScript>();
     }
 
-    public static CameraFollow CameraFollow(this Transform getAnimaatora)
+    public static CameraFollow CameraFollow(this Transform transform)
     {
-        return getAnimaatora.GetComponent<CameraFollow>();
+        return transform.GetComponent<CameraFollow>();
     }
 }

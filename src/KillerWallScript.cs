@@ -22,9 +22,9 @@ public class KillerWallScript : ObsticleScript
 /// </summary>
 public partial struct SlowEffects
 {
-    public SlowEffects(float _strng, float _duration, GameObject _obsticle)
+    public SlowEffects(float _strength, float _duration, GameObject _obsticle)
     {
-        slowDownStrength = _strng;
+        slowDownStrength = _strength;
         slowDuration = _duration;
         obsticle = _obsticle;
     }

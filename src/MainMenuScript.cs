@@ -523,9 +523,9 @@ public class MainMenuScript : MonoBehaviour
         }
         GameObject.Find("LOGO").Animator().Play("izlaz logoa", 0, 0);
 
-        foreach (GameObject vl in buttonsToClose)
+        foreach (GameObject button in buttonsToClose)
         {
-            vl.Animator().Play("Zatvori dugme");
+            button.Animator().Play("Zatvori dugme");
         }
         
     }
@@ -538,9 +538,9 @@ public class MainMenuScript : MonoBehaviour
         }
         GameObject.Find("LOGO").Animator().Play("Pojava logoa", 0, 0);
 
-        foreach (GameObject vl in buttonsToClose)
+        foreach (GameObject button in buttonsToClose)
         {
-            vl.Animator().Play("Otvori dugme");
+            button.Animator().Play("Otvori dugme");
         }
     }
     private bool holdingScroll;
@@ -1135,7 +1135,7 @@ public class MainMenuScript : MonoBehaviour
     /// </summary>
     private bool ShouldScroll(float mov)
     {
-        bool returnal = true;
+        bool canScroll = true;
         // No rows while the board is loading (scrolableUsers is null then).
         if (scrolableUsers == null || scrolableUsers.Length < 6)
         {
@@ -1147,7 +1147,7 @@ public class MainMenuScript : MonoBehaviour
             {
                 if (int.Parse(scrolableUsers[i].transform.FindChild("position").TextMesh().text) - 6 < 1)
                 {
-                    returnal = false;
+                    canScroll = false;
                     break;
                 }
             }
@@ -1155,51 +1155,51 @@ public class MainMenuScript : MonoBehaviour
             {
                 if (int.Parse(scrolableUsers[i].transform.FindChild("position").TextMesh().text) + 6 > currentLeaderBoard.Length)
                 {
-                    returnal = false;
+                    canScroll = false;
                     break;
                 }
             }
             
         }
-        return returnal;
+        return canScroll;
     }
     private Color colorUser = new Color(0.48235294117647f, 0.80784313725490f, 0.42352941176471f);
     private Color colorRegular = new Color(0.81176470588235f, 0.87058823529412f, 0.90980392156863f);
     /// <summary>
-    /// Recycles one of the 6 row objects when it wraps around the scroll animation. vl &lt; 0 moves
-    /// it 6 positions up the board and vl &gt; 0 moves it 6 down. Its "position" text is both the
-    /// displayed rank and the 1-based index into currentLeaderBoard, so it must stay a valid
+    /// Recycles one of the 6 row objects when it wraps around the scroll animation. direction &lt; 0
+    /// moves it 6 positions up the board and direction &gt; 0 moves it 6 down. Its "position" text is
+    /// both the displayed rank and the 1-based index into currentLeaderBoard, so it must stay a valid
     /// integer.
     /// </summary>
-    private void ChangeUsers(int rec, float vl)
+    private void ChangeUsers(int row, float direction)
     {
         {
-            int position = int.Parse(scrolableUsers[rec].transform.FindChild("position").TextMesh().text);
-            if (vl < 0)
+            int position = int.Parse(scrolableUsers[row].transform.FindChild("position").TextMesh().text);
+            if (direction < 0)
             {
 
                 // The update is skipped when it would go above rank 1, so the row keeps its old
                 // content. ShouldScroll normally prevents this case from being reached.
                 if (position - 6 >= 1)
                 {
-                    scrolableUsers[rec].transform.FindChild("position").TextMesh().text = (position - 6).ToString();
+                    scrolableUsers[row].transform.FindChild("position").TextMesh().text = (position - 6).ToString();
                     // The index is position - 6 - 1 because ranks are 1-based. Example: a row at
                     // position 10 becomes rank 4 and reads currentLeaderBoard[3].
-                    scrolableUsers[rec].transform.FindChild("user name").TextMesh().text = currentLeaderBoard[position - 6 - 1].name;
+                    scrolableUsers[row].transform.FindChild("user name").TextMesh().text = currentLeaderBoard[position - 6 - 1].name;
 
                     if (currentLeaderBoard[position - 6 - 1].fbID == ServerManager.activeObject.userID)
                     {
-                        scrolableUsers[rec].transform.FindChild("position").TextMesh().color = colorUser;
-                        scrolableUsers[rec].transform.FindChild("Score").TextMesh().color = colorUser;
-                        scrolableUsers[rec].transform.FindChild("user name").TextMesh().color = colorUser;
-                        scrolableUsers[rec].transform.FindChild("okvir").SpriteRenderer().color = colorUser;
+                        scrolableUsers[row].transform.FindChild("position").TextMesh().color = colorUser;
+                        scrolableUsers[row].transform.FindChild("Score").TextMesh().color = colorUser;
+                        scrolableUsers[row].transform.FindChild("user name").TextMesh().color = colorUser;
+                        scrolableUsers[row].transform.FindChild("okvir").SpriteRenderer().color = colorUser;
                     }
                     else
                     {
-                        scrolableUsers[rec].transform.FindChild("position").TextMesh().color = colorRegular;
-                        scrolableUsers[rec].transform.FindChild("Score").TextMesh().color = colorRegular;
-                        scrolableUsers[rec].transform.FindChild("user name").TextMesh().color = colorRegular;
-                        scrolableUsers[rec].transform.FindChild("okvir").SpriteRenderer().color = Color.white;
+                        scrolableUsers[row].transform.FindChild("position").TextMesh().color = colorRegular;
+                        scrolableUsers[row].transform.FindChild("Score").TextMesh().color = colorRegular;
+                        scrolableUsers[row].transform.FindChild("user name").TextMesh().color = colorRegular;
+                        scrolableUsers[row].transform.FindChild("okvir").SpriteRenderer().color = Color.white;
                     }
 
 
@@ -1208,8 +1208,8 @@ public class MainMenuScript : MonoBehaviour
                     // The default picture is set first so the old user's face never shows while
                     // the new picture loads. The NewPic message carries "url|fbID" in one string
                     // because SendMessage passes only one argument.
-                    scrolableUsers[rec].transform.FindChild("userPic").renderer.material.mainTexture = defNoUserPic;
-                    scrolableUsers[rec].SendMessage("NewPic", currentLeaderBoard[position - 6 - 1].pictureURL + "|" + currentLeaderBoard[position - 6 - 1].fbID);
+                    scrolableUsers[row].transform.FindChild("userPic").renderer.material.mainTexture = defNoUserPic;
+                    scrolableUsers[row].SendMessage("NewPic", currentLeaderBoard[position - 6 - 1].pictureURL + "|" + currentLeaderBoard[position - 6 - 1].fbID);
 
 
 
@@ -1220,36 +1220,36 @@ public class MainMenuScript : MonoBehaviour
                     {
                         if (currentSort == "Weekly")
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].scoreWeek.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].scoreWeek.ToString();
                         }
                         else if (currentSort == "Monthly")
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].scoreMonth.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].scoreMonth.ToString();
                         }
                         else
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].score.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].score.ToString();
                         }
                     }
                     else if (currentTypeSelection == "Interfejs_22")
                     {
                         if (currentSort == "Weekly")
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].totalWeek.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].totalWeek.ToString();
                         }
                         else if (currentSort == "Monthly")
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].totalMonth.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].totalMonth.ToString();
                         }
                         else
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].total.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position - 6 - 1].total.ToString();
                         }
                     }
                 }
 
             }
-            if (vl > 0)
+            if (direction > 0)
             {
                 // The update is skipped when no entry exists 6 ranks further down. Example: with 8
                 // entries, a row at position 3 may move to 9 only if 9 <= 8, which fails, so it
@@ -1258,51 +1258,51 @@ public class MainMenuScript : MonoBehaviour
                 {
                     if (currentLeaderBoard[position + 6 - 1].fbID == ServerManager.activeObject.userID)
                     {
-                        scrolableUsers[rec].transform.FindChild("position").TextMesh().color = colorUser;
-                        scrolableUsers[rec].transform.FindChild("Score").TextMesh().color = colorUser;
-                        scrolableUsers[rec].transform.FindChild("user name").TextMesh().color = colorUser;
-                        scrolableUsers[rec].transform.FindChild("okvir").SpriteRenderer().color = colorUser;
+                        scrolableUsers[row].transform.FindChild("position").TextMesh().color = colorUser;
+                        scrolableUsers[row].transform.FindChild("Score").TextMesh().color = colorUser;
+                        scrolableUsers[row].transform.FindChild("user name").TextMesh().color = colorUser;
+                        scrolableUsers[row].transform.FindChild("okvir").SpriteRenderer().color = colorUser;
                     }
                     else
                     {
-                        scrolableUsers[rec].transform.FindChild("position").TextMesh().color = colorRegular;
-                        scrolableUsers[rec].transform.FindChild("Score").TextMesh().color = colorRegular;
-                        scrolableUsers[rec].transform.FindChild("user name").TextMesh().color = colorRegular;
-                        scrolableUsers[rec].transform.FindChild("okvir").SpriteRenderer().color = Color.white;
+                        scrolableUsers[row].transform.FindChild("position").TextMesh().color = colorRegular;
+                        scrolableUsers[row].transform.FindChild("Score").TextMesh().color = colorRegular;
+                        scrolableUsers[row].transform.FindChild("user name").TextMesh().color = colorRegular;
+                        scrolableUsers[row].transform.FindChild("okvir").SpriteRenderer().color = Color.white;
                     }
-                    scrolableUsers[rec].transform.FindChild("position").TextMesh().text = (position + 6).ToString();
-                    scrolableUsers[rec].transform.FindChild("user name").TextMesh().text = currentLeaderBoard[position + 6 - 1].name;
-                    scrolableUsers[rec].transform.FindChild("userPic").renderer.material.mainTexture = defNoUserPic;
-                    scrolableUsers[rec].SendMessage("NewPic", currentLeaderBoard[position + 6 - 1].pictureURL + "|" + currentLeaderBoard[position + 6 - 1].fbID);
+                    scrolableUsers[row].transform.FindChild("position").TextMesh().text = (position + 6).ToString();
+                    scrolableUsers[row].transform.FindChild("user name").TextMesh().text = currentLeaderBoard[position + 6 - 1].name;
+                    scrolableUsers[row].transform.FindChild("userPic").renderer.material.mainTexture = defNoUserPic;
+                    scrolableUsers[row].SendMessage("NewPic", currentLeaderBoard[position + 6 - 1].pictureURL + "|" + currentLeaderBoard[position + 6 - 1].fbID);
 
                     if (currentTypeSelection == "Interfejs_44")
                     {
                         if (currentSort == "Weekly")
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].scoreWeek.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].scoreWeek.ToString();
                         }
                         else if (currentSort == "Monthly")
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].scoreMonth.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].scoreMonth.ToString();
                         }
                         else
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].score.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].score.ToString();
                         }
                     }
                     else if (currentTypeSelection == "Interfejs_22")
                     {
                         if (currentSort == "Weekly")
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].totalWeek.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].totalWeek.ToString();
                         }
                         else if (currentSort == "Monthly")
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].totalMonth.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].totalMonth.ToString();
                         }
                         else
                         {
-                            scrolableUsers[rec].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].total.ToString();
+                            scrolableUsers[row].transform.FindChild("Score").TextMesh().text = currentLeaderBoard[position + 6 - 1].total.ToString();
                         }
                     }
                 }

@@ -385,9 +385,9 @@ public class PlatformerCharacter2D : MonoBehaviour
         AnimateDie();
     }
 
-    void ChangeColor(Color dd)
+    void ChangeColor(Color color)
     {
-        transform.SpriteRenderer().color = dd;
+        transform.SpriteRenderer().color = color;
     }
 
     public void KickEnd()
@@ -422,37 +422,37 @@ public class PlatformerCharacter2D : MonoBehaviour
         // grounded right away.
         if (previousJump.AddSeconds(.01f) < DateTime.Now)
         {
-            bool can = false;
+            bool canSlide = false;
             // The slide check uses a radius 0.1 larger than the ground check, so sliding can be
             // allowed slightly before landing.
-            Collider2D ddd = Physics2D.OverlapCircle(groundCheck.position, groundedRadius + .1f,
+            Collider2D slideGround = Physics2D.OverlapCircle(groundCheck.position, groundedRadius + .1f,
             whatIsGround);
-            if (ddd != null)
+            if (slideGround != null)
             {
                 // Trigger colliders on the ground layer never count as solid ground.
-                if (ddd.isTrigger)
-                    can = false;
+                if (slideGround.isTrigger)
+                    canSlide = false;
                 else
-                    can = ddd != null ? true : false;
+                    canSlide = slideGround != null ? true : false;
             }
-            anim.SetBool("CanSlide", can);
+            anim.SetBool("CanSlide", canSlide);
             // A running dash always counts as airborne, whatever is below.
             if (kickTemp <= 0)
             {
-                Collider2D d = Physics2D.OverlapCircle(groundCheck.position, groundedRadius,
+                Collider2D ground = Physics2D.OverlapCircle(groundCheck.position, groundedRadius,
                 whatIsGround);
-                if (d != null)
+                if (ground != null)
                 {
-                    if (d.isTrigger)
+                    if (ground.isTrigger)
                         grounded = false;
                     else
-                        grounded = d != null ? true : false;
+                        grounded = ground != null ? true : false;
                 }
                 else
                 {
-                    grounded = d != null ? true : false;
+                    grounded = ground != null ? true : false;
                 }
-                if (d != null && !d.isTrigger)
+                if (ground != null && !ground.isTrigger)
                 {
                     RaycastHit2D hit = Physics2D.Raycast(groundCheck.position, Vector3.down, 10, whatIsGround);
                     if (hit.transform != null && hit.transform.tag == "Floor")
@@ -779,9 +779,9 @@ public class PlatformerCharacter2D : MonoBehaviour
         }
     }
 
-    private IEnumerator Jump2(float wt)
+    private IEnumerator Jump2(float delay)
     {
-        yield return new WaitForSeconds(wt + .1f);
+        yield return new WaitForSeconds(delay + .1f);
         yield return null;
         jump2Particle.Emit(1);
         doubleJump = true;

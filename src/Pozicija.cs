@@ -4,13 +4,13 @@ using UnityEngine;
 /// Holds a position, rotation and colour together.
 /// </summary>
 public class Pozicija {
-	public Vector3 pozition;
+	public Vector3 position;
 	public Quaternion rotation;
 	public Color boja;
-	public Pozicija(Vector3 position, Quaternion rotation, Color bojja)
+	public Pozicija(Vector3 position, Quaternion rotation, Color color)
 	{
-		pozition = position;
+		this.position = position;
 		this.rotation = rotation;
-		boja = bojja;
+		boja = color;
 	}
 }

@@ -53,8 +53,8 @@ public class ServerManager : MonoBehaviour {
 	private StringDelegate friendsIDCB;
 
 	private bool wait;
-	private string helpTextire;
-	private string helpTextireusers;
+	private string pictureUrl;
+	private string userPictureUrl;
 
 	private bool isDone;
     private int finished;
@@ -198,12 +198,12 @@ public class ServerManager : MonoBehaviour {
 			wait = false;
 			GetPicture(friends.Value.fbID);
 			// Picture requests go one at a time because every reply lands in the single field
-			// helpTextire. On failure the callback stores null, so the friend's pictureURL becomes
+			// pictureUrl. On failure the callback stores null, so the friend's pictureURL becomes
 			// null rather than blocking the loop.
 			while (!wait) {
 				yield return null;
 			}
-			friends.Value.pictureURL = helpTextire;
+			friends.Value.pictureURL = pictureUrl;
 		}
 		// friendsReady is only set once every friend has been given a picture result.
 		friendsReady = true;
@@ -222,7 +222,7 @@ public class ServerManager : MonoBehaviour {
 
 	/// <summary>
 	/// The result arrives in MyPictureCallback, not in the method name's counterpart
-	/// UserPictureCallback. That callback fills helpTextire and wait for GetFriendsPictures.
+	/// UserPictureCallback. That callback fills pictureUrl and wait for GetFriendsPictures.
 	/// </summary>
 	public void GetPicture(string who) {
 		FB.API (
@@ -253,11 +253,11 @@ public class ServerManager : MonoBehaviour {
 	private void MyPictureCallback(FBResult result) {
 		if (result.Error == null) {
             var dict = Facebook.MiniJSON.Json.Deserialize(result.Text) as Dictionary<string, object>;
-			helpTextire = ((Dictionary<string, object>)dict["data"])["url"].ToString();
+			pictureUrl = ((Dictionary<string, object>)dict["data"])["url"].ToString();
 			wait = true;
 		}
 		else {
-            helpTextire = null;
+            pictureUrl = null;
             wait = true;
 		}
 	}
@@ -320,11 +320,11 @@ public class ServerManager : MonoBehaviour {
 	void CallBackUserPic(FBResult result) {
 		if (result.Error == null) {
 			var dict = Facebook.MiniJSON.Json.Deserialize(result.Text) as Dictionary<string, object>;
-			helpTextireusers = ((Dictionary<string, object>)dict["data"])["url"].ToString();
+			userPictureUrl = ((Dictionary<string, object>)dict["data"])["url"].ToString();
 			isDone = true;
 		}
 		else {
-			helpTextireusers = null;
+			userPictureUrl = null;
 			isDone = true;
 		}
 
@@ -411,7 +411,7 @@ public class ServerManager : MonoBehaviour {
 		usersReady = true;
 
 		// Leaderboard pictures are also fetched one by one through the shared isDone and
-		// helpTextireusers fields. Running two of these loops at once would mix their results.
+		// userPictureUrl fields. Running two of these loops at once would mix their results.
 		// That is why TotalAllTime starts only after all three loops here finish.
 		foreach (var ele in highScoreUserAllTime ?? new GameUser[0]) {
 			isDone = false;
@@ -424,7 +424,7 @@ public class ServerManager : MonoBehaviour {
 				yield return null;
 				yield return null;
 			}
-			ele.pictureURL = helpTextireusers;
+			ele.pictureURL = userPictureUrl;
 		}
 		foreach (var ele in highScoreUserMonth ?? new GameUser[0]) {
 			isDone = false;
@@ -437,7 +437,7 @@ public class ServerManager : MonoBehaviour {
 				yield return null;
 				yield return null;
 			}
-			ele.pictureURL = helpTextireusers;
+			ele.pictureURL = userPictureUrl;
 		}
 		foreach (var ele in highScoreUserWeek ?? new GameUser[0]) {
 			isDone = false;
@@ -450,7 +450,7 @@ public class ServerManager : MonoBehaviour {
 				yield return null;
 				yield return null;
 			}
-			ele.pictureURL = helpTextireusers;
+			ele.pictureURL = userPictureUrl;
 		}
 
 		// Totals boards are loaded only after the best-score boards and all their pictures.
@@ -518,7 +518,7 @@ public class ServerManager : MonoBehaviour {
 				yield return null;
 				yield return null;
 			}
-			ele.pictureURL = helpTextireusers;
+			ele.pictureURL = userPictureUrl;
 		}
 		foreach (var ele in totalUserMonth ?? new GameUser[0]) {
 			isDone = false;
@@ -531,7 +531,7 @@ public class ServerManager : MonoBehaviour {
 				yield return null;
 				yield return null;
 			}
-			ele.pictureURL = helpTextireusers;
+			ele.pictureURL = userPictureUrl;
 		}
 		foreach (var ele in totalUserWeek ?? new GameUser[0]) {
 			isDone = false;
@@ -544,7 +544,7 @@ public class ServerManager : MonoBehaviour {
 				yield return null;
 				yield return null;
 			}
-			ele.pictureURL = helpTextireusers;
+			ele.pictureURL = userPictureUrl;
 		}
 
 	}
@@ -560,11 +560,11 @@ public class ServerManager : MonoBehaviour {
 	public void FriendsProgress() {
 		foreach (var friend in fbFriendListAT) {
 
-			string coso = friend.Value.fbID;
+			string friendID = friend.Value.fbID;
 
             //highscore alltime
             var query = ParseObject.GetQuery("HighScoreAllTime")
-                .WhereEqualTo("userID", coso);
+                .WhereEqualTo("userID", friendID);
             
             // Each friend gets three independent lookups. friendScoreUpdated fires once per row
             // found, so listeners may run several times per friend and in any order.
@@ -575,8 +575,8 @@ public class ServerManager : MonoBehaviour {
 							if (result.Count > 0 && result[0] != null) {
 								ParseObject hshS = result[0];
 								if (hshS != null) {
-									fbFriendListAT[coso].score = hshS.Get<int>("score");
-									fbFriendListAT[coso].total = hshS.Get<int>("total");
+									fbFriendListAT[friendID].score = hshS.Get<int>("score");
+									fbFriendListAT[friendID].total = hshS.Get<int>("total");
                                     friendScoreUpdated(null, null);
 								}
 							}
@@ -586,7 +586,7 @@ public class ServerManager : MonoBehaviour {
 
             //highscore week
             query = ParseObject.GetQuery("HighScoreWeek")
-                .WhereEqualTo("userID", coso);
+                .WhereEqualTo("userID", friendID);
 
             query.FindAsync().ContinueWith(t =>
             {
@@ -607,8 +607,8 @@ public class ServerManager : MonoBehaviour {
 							// the current Sunday-based week. Otherwise the friend keeps whatever
 							// weekly values were already set.
 							if (startOfWeek <= weeklyDate) {
-								fbFriendListAT[coso].scoreWeek = hsW.Get<int>("scoreWeekly");
-								fbFriendListAT[coso].totalWeek = hsW.Get<int>("totalWeekly");
+								fbFriendListAT[friendID].scoreWeek = hsW.Get<int>("scoreWeekly");
+								fbFriendListAT[friendID].totalWeek = hsW.Get<int>("totalWeekly");
 							}
                             friendScoreUpdated(null, null);
                         }
@@ -619,7 +619,7 @@ public class ServerManager : MonoBehaviour {
 
             //highscore month
             query = ParseObject.GetQuery("HighScoreMonth" + DateTime.Now.Month)
-                .WhereEqualTo("userID", coso);
+                .WhereEqualTo("userID", friendID);
 
             query.FindAsync().ContinueWith(t =>
             {
@@ -631,8 +631,8 @@ public class ServerManager : MonoBehaviour {
                         ParseObject hsM = results[0];
                         if (hsM != null)
                         {
-                            fbFriendListAT[coso].scoreMonth = hsM.Get<int>("scoreMonthly");
-							fbFriendListAT[coso].totalMonth = hsM.Get<int>("totalMonthly");
+                            fbFriendListAT[friendID].scoreMonth = hsM.Get<int>("scoreMonthly");
+							fbFriendListAT[friendID].totalMonth = hsM.Get<int>("totalMonthly");
                             friendScoreUpdated(null, null);
                         }
                     }
@@ -716,8 +716,8 @@ public class ServerManager : MonoBehaviour {
     IEnumerator CheckHighScore()
     {
 		finished = 0;
-		var hshSCR = PlayerPrefs.GetInt("highScore");
-		var hshSCRt = PlayerPrefs.GetInt("total");
+		var deviceHighScore = PlayerPrefs.GetInt("highScore");
+		var deviceTotal = PlayerPrefs.GetInt("total");
 
         //highscore alltime
         var query = ParseObject.GetQuery("HighScoreAllTime")
@@ -737,8 +737,8 @@ public class ServerManager : MonoBehaviour {
 						playerUser.score = highScoreObjectAllTime.Get<int>("score");
 						// The best all-time score is the larger of the server value and the device
 						// value. A run recorded while logged out is then not lost on login.
-						if (playerUser.score < hshSCR) {
-							playerUser.score = hshSCR;
+						if (playerUser.score < deviceHighScore) {
+							playerUser.score = deviceHighScore;
 						}
 						playerUser.total = highScoreObjectAllTime.Get<int>("total");
 					}
@@ -746,8 +746,8 @@ public class ServerManager : MonoBehaviour {
                 else
                 {
                     highScoreObjectAllTime = new ParseObject("HighScoreAllTime");
-                    highScoreObjectAllTime["score"] = hshSCR;
-					highScoreObjectAllTime["total"] = hshSCRt;
+                    highScoreObjectAllTime["score"] = deviceHighScore;
+					highScoreObjectAllTime["total"] = deviceTotal;
                     highScoreObjectAllTime["playerName"] = firstName+" "+lastName;
                     highScoreObjectAllTime["userID"] = userID;
                     highScoreObjectAllTime.SaveAsync();
@@ -857,11 +857,11 @@ public class ServerManager : MonoBehaviour {
         });
 
 
-		var tajm = Time.time;
+		var startTime = Time.time;
 		// Waits at most 7 seconds for the three lookups above to report. Each callback branch that
 		// reads or creates a row adds one to finished. A faulted or cancelled lookup never adds,
 		// so the loop then runs out the timeout and takes the logout branch below.
-		while (finished < 3 && tajm+7.0f > Time.time) {
+		while (finished < 3 && startTime+7.0f > Time.time) {
 			yield return null;
 		}
 		// SaveScore runs only when all three row objects are set. With any of them missing, the

@@ -8,7 +8,7 @@ using Facebook.MiniJSON;
 /// </summary>
 public class SingleUserScript : MonoBehaviour
 {
-    string helpTextire;
+    string pictureUrl;
     public string usID;
     public string piclnk;
     Renderer plPic;
@@ -22,7 +22,7 @@ public class SingleUserScript : MonoBehaviour
     /// </summary>
     void NewPic(string info)
     {
-        string nekoime = info.Split('|')[0];
+        string url = info.Split('|')[0];
         usID = info.Split('|')[1];
         // Stops any earlier picture load so a slower old download cannot overwrite the new
         // picture.
@@ -30,10 +30,10 @@ public class SingleUserScript : MonoBehaviour
 
         // The URL is always rebuilt here, so the first split part is never used and the if below
         // always takes the first branch.
-        nekoime = "http://graph.facebook.com/" + usID + "/picture?redirect=true&height=128&type=square&width=128";
-        if (nekoime != string.Empty && nekoime != null)
+        url = "http://graph.facebook.com/" + usID + "/picture?redirect=true&height=128&type=square&width=128";
+        if (url != string.Empty && url != null)
         {
-            StartCoroutine("GetTexture", nekoime);
+            StartCoroutine("GetTexture", url);
         }
         else
         {
@@ -55,13 +55,13 @@ public class SingleUserScript : MonoBehaviour
         if (result.Error == null)
         {
             var dict = Json.Deserialize(result.Text) as Dictionary<string, object>;
-            helpTextire = ((Dictionary<string, object>)dict["data"])["url"].ToString();
+            pictureUrl = ((Dictionary<string, object>)dict["data"])["url"].ToString();
 
-            StartCoroutine("GetTexture", helpTextire);
+            StartCoroutine("GetTexture", pictureUrl);
         }
         else
         {
-            helpTextire = null;
+            pictureUrl = null;
         }
     }
     /// <summary>

@@ -84,7 +84,7 @@ public class SpawnerScript : MonoBehaviour
         bool mediumzavrsen = false;
         bool zavrsen = false;
 
-        FloorScript rr;
+        FloorScript floor;
 
         // Inside a tunnel the next piece continues it about 59% of the time (Random.Range(0,100) >
         // 40) and ends it otherwise.
@@ -112,7 +112,7 @@ public class SpawnerScript : MonoBehaviour
                         // fallback.
                         if (procentSansa <= 7 && !zavrsen)
                         {
-                            rr = continueTunnel[Random.Range(0, continueTunnel.Length)];
+                            floor = continueTunnel[Random.Range(0, continueTunnel.Length)];
                             tempokusaj++;
                             if (tempokusaj > continueTunnel.Length)
                             {
@@ -121,7 +121,7 @@ public class SpawnerScript : MonoBehaviour
                         }
                         else if (procentSansa <= 17 && !mediumzavrsen)
                         {
-                            rr = continueTunnelMedium[Random.Range(0, continueTunnelMedium.Length)];
+                            floor = continueTunnelMedium[Random.Range(0, continueTunnelMedium.Length)];
                             tempokusaj++;
                             if (tempokusaj > continueTunnelMedium.Length)
                             {
@@ -130,7 +130,7 @@ public class SpawnerScript : MonoBehaviour
                         }
                         else if (!hardzavrsen)
                         {
-                            rr = continueTunnelHard[Random.Range(0, continueTunnelHard.Length)];
+                            floor = continueTunnelHard[Random.Range(0, continueTunnelHard.Length)];
                             tempokusaj++;
                             if (tempokusaj > continueTunnelHard.Length)
                             {
@@ -139,7 +139,7 @@ public class SpawnerScript : MonoBehaviour
                         }
                         else
                         {
-                            rr = tereni[0];
+                            floor = tereni[0];
                             tempokusaj++;
                         }
                         // After more tries than all pools hold together the last pick is kept even
@@ -160,7 +160,7 @@ public class SpawnerScript : MonoBehaviour
                         int procentSansa = Random.Range(levelend, levelstart);
                         if (procentSansa <= 7 && !zavrsen)
                         {
-                            rr = endTunnel[Random.Range(0, endTunnel.Length)];
+                            floor = endTunnel[Random.Range(0, endTunnel.Length)];
                             tempokusaj++;
                             if (tempokusaj > endTunnel.Length)
                             {
@@ -169,7 +169,7 @@ public class SpawnerScript : MonoBehaviour
                         }
                         else if (procentSansa <= 17 && !mediumzavrsen)
                         {
-                            rr = endTunnelMedium[Random.Range(0, endTunnelMedium.Length)];
+                            floor = endTunnelMedium[Random.Range(0, endTunnelMedium.Length)];
                             tempokusaj++;
                             if (tempokusaj > endTunnelMedium.Length)
                             {
@@ -178,7 +178,7 @@ public class SpawnerScript : MonoBehaviour
                         }
                         else if (!hardzavrsen)
                         {
-                            rr = endTunnelHard[Random.Range(0, endTunnelHard.Length)];
+                            floor = endTunnelHard[Random.Range(0, endTunnelHard.Length)];
                             tempokusaj++;
                             if (tempokusaj > endTunnelHard.Length)
                             {
@@ -187,7 +187,7 @@ public class SpawnerScript : MonoBehaviour
                         }
                         else
                         {
-                            rr = tereni[0];
+                            floor = tereni[0];
                             tempokusaj++;
                         }
                         if (tempokusaj > endTunnelHard.Length + endTunnel.Length + endTunnelMedium.Length)
@@ -208,7 +208,7 @@ public class SpawnerScript : MonoBehaviour
                     
                     if (procentSansa <= 7 && !zavrsen)
                     {
-                        rr = tereni[Random.Range(0, tereni.Length)];
+                        floor = tereni[Random.Range(0, tereni.Length)];
                         tempokusaj++;
                         if (tempokusaj > tereni.Length)
                         {
@@ -217,7 +217,7 @@ public class SpawnerScript : MonoBehaviour
                     }
                     else if (procentSansa <= 17 && !mediumzavrsen)
                     {
-                        rr = tereniMedium[Random.Range(0, tereniMedium.Length)];
+                        floor = tereniMedium[Random.Range(0, tereniMedium.Length)];
                         tempokusaj++;
                         if (tempokusaj > tereniMedium.Length)
                         {
@@ -226,7 +226,7 @@ public class SpawnerScript : MonoBehaviour
                     }
                     else if (!hardzavrsen)
                     {
-                        rr = tereniHard[Random.Range(0, tereniHard.Length)];
+                        floor = tereniHard[Random.Range(0, tereniHard.Length)];
                         tempokusaj++;
                         if (tempokusaj > tereniHard.Length)
                         {
@@ -235,7 +235,7 @@ public class SpawnerScript : MonoBehaviour
                     }
                     else
                     {
-                        rr = tereni[0];
+                        floor = tereni[0];
                         tempokusaj++;
                     }
                     if (tempokusaj > tereniHard.Length + tereni.Length + tereniMedium.Length)
@@ -243,36 +243,36 @@ public class SpawnerScript : MonoBehaviour
                         break;
                     }
                 }
-            } while (this.currentHeight + rr.heightChange < MinAndMaxHeight.x || this.currentHeight + rr.heightChange > MinAndMaxHeight.y);
+            } while (this.currentHeight + floor.heightChange < MinAndMaxHeight.x || this.currentHeight + floor.heightChange > MinAndMaxHeight.y);
         }
         else
         {
             // Opening pieces skip the height check.
             prvihNekolikoCounter++;
-            rr = prvihNekolikoTerena[Random.Range(0, prvihNekolikoTerena.Length)];
+            floor = prvihNekolikoTerena[Random.Range(0, prvihNekolikoTerena.Length)];
         }
 
         // Keeps the running height in step with the piece just chosen.
-        currentHeight += rr.heightChange;
+        currentHeight += floor.heightChange;
 
         // Tunnel start and end pieces switch which pools the next pick comes from.
-        if (rr.typeOfSet == FloorScript.TypeOfSet.TunnelStart)
+        if (floor.typeOfSet == FloorScript.TypeOfSet.TunnelStart)
         { startTunnel = true ; }
-        if (rr.typeOfSet == FloorScript.TypeOfSet.TunnelEnd)
+        if (floor.typeOfSet == FloorScript.TypeOfSet.TunnelEnd)
         { startTunnel = false; }
 
         // This writes to the prefab's own FloorScript, so it is set before Instantiate to be
         // copied into the new piece.
-        rr.currentHeight = this.currentHeight;
-        GameObject newChunk = Instantiate(rr.gameObject) as GameObject;
-        // Width divisor from speed: pzs = s - 1.32(s - 1). At speed 1 it is 1 (no change); at
+        floor.currentHeight = this.currentHeight;
+        GameObject newChunk = Instantiate(floor.gameObject) as GameObject;
+        // Width divisor from speed: s - 1.32(s - 1). At speed 1 it is 1 (no change); at
         // speed 1.5 it is 0.84, widening the piece by about 19%. Speeds near 1.76 make it 0 or
         // negative.
-        float pzs = PlatformerCharacter2D.activeObject.lvlSpeed - (1.32f*(PlatformerCharacter2D.activeObject.lvlSpeed - 1f));
-        newChunk.transform.localScale = new Vector3(newChunk.transform.localScale.x / pzs, newChunk.transform.localScale.y, newChunk.transform.localScale.z);
+        float widthDivisor = PlatformerCharacter2D.activeObject.lvlSpeed - (1.32f*(PlatformerCharacter2D.activeObject.lvlSpeed - 1f));
+        newChunk.transform.localScale = new Vector3(newChunk.transform.localScale.x / widthDivisor, newChunk.transform.localScale.y, newChunk.transform.localScale.z);
         // Puts the new piece's start point on the previous end; the start offset on x is divided
-        // by pzs to match the stretched scale.
-        newChunk.transform.position = this.lastEnd.transform.position - new Vector3(newChunk.FloorScript().start.localPosition.x / pzs, newChunk.FloorScript().start.localPosition.y, newChunk.FloorScript().start.localPosition.z);
+        // by widthDivisor to match the stretched scale.
+        newChunk.transform.position = this.lastEnd.transform.position - new Vector3(newChunk.FloorScript().start.localPosition.x / widthDivisor, newChunk.FloorScript().start.localPosition.y, newChunk.FloorScript().start.localPosition.z);
         // The next piece attaches at this piece's end.
         lastEnd = newChunk.FloorScript().end;
         PopulateWithObsticles(newChunk);
@@ -312,7 +312,7 @@ public class SpawnerScript : MonoBehaviour
                             int procentSansa = Random.Range(levelend, levelstart);
                             if (procentSansa <= 7 && !zavrsen)
                             {
-                                rr = continueTunnel[Random.Range(0, continueTunnel.Length)];
+                                floor = continueTunnel[Random.Range(0, continueTunnel.Length)];
                                 tempokusaj++;
                                 if (tempokusaj > continueTunnel.Length)
                                 {
@@ -321,7 +321,7 @@ public class SpawnerScript : MonoBehaviour
                             }
                             else if (procentSansa <= 17 && !mediumzavrsen)
                             {
-                                rr = continueTunnelMedium[Random.Range(0, continueTunnelMedium.Length)];
+                                floor = continueTunnelMedium[Random.Range(0, continueTunnelMedium.Length)];
                                 tempokusaj++;
                                 if (tempokusaj > continueTunnelMedium.Length)
                                 {
@@ -330,7 +330,7 @@ public class SpawnerScript : MonoBehaviour
                             }
                             else if (!hardzavrsen)
                             {
-                                rr = continueTunnelHard[Random.Range(0, continueTunnelHard.Length)];
+                                floor = continueTunnelHard[Random.Range(0, continueTunnelHard.Length)];
                                 tempokusaj++;
                                 if (tempokusaj > continueTunnelHard.Length)
                                 {
@@ -339,7 +339,7 @@ public class SpawnerScript : MonoBehaviour
                             }
                             else
                             {
-                                rr = tereni[0];
+                                floor = tereni[0];
                                 tempokusaj++;
                             }
                             if (tempokusaj > (continueTunnelHard.Length + continueTunnel.Length + continueTunnelMedium.Length))
@@ -358,7 +358,7 @@ public class SpawnerScript : MonoBehaviour
                             int procentSansa = Random.Range(levelend, levelstart);
                             if (procentSansa <= 7 && !zavrsen)
                             {
-                                rr = endTunnel[Random.Range(0, endTunnel.Length)];
+                                floor = endTunnel[Random.Range(0, endTunnel.Length)];
                                 tempokusaj++;
                                 if (tempokusaj > endTunnel.Length)
                                 {
@@ -367,7 +367,7 @@ public class SpawnerScript : MonoBehaviour
                             }
                             else if (procentSansa <= 17 && !mediumzavrsen)
                             {
-                                rr = endTunnelMedium[Random.Range(0, endTunnelMedium.Length)];
+                                floor = endTunnelMedium[Random.Range(0, endTunnelMedium.Length)];
                                 tempokusaj++;
                                 if (tempokusaj > endTunnelMedium.Length)
                                 {
@@ -376,7 +376,7 @@ public class SpawnerScript : MonoBehaviour
                             }
                             else if (!hardzavrsen)
                             {
-                                rr = endTunnelHard[Random.Range(0, endTunnelHard.Length)];
+                                floor = endTunnelHard[Random.Range(0, endTunnelHard.Length)];
                                 tempokusaj++;
                                 if (tempokusaj > endTunnelHard.Length)
                                 {
@@ -385,7 +385,7 @@ public class SpawnerScript : MonoBehaviour
                             }
                             else
                             {
-                                rr = tereni[0];
+                                floor = tereni[0];
                                 tempokusaj++;
                             }
                             if (tempokusaj > endTunnelHard.Length + endTunnel.Length + endTunnelMedium.Length)
@@ -405,7 +405,7 @@ public class SpawnerScript : MonoBehaviour
                         int procentSansa = Random.Range(levelend, levelstart);
                         if (procentSansa <= 7 && !zavrsen)
                         {
-                            rr = tereni[Random.Range(0, tereni.Length)];
+                            floor = tereni[Random.Range(0, tereni.Length)];
                             tempokusaj++;
                             if (tempokusaj > tereni.Length)
                             {
@@ -414,7 +414,7 @@ public class SpawnerScript : MonoBehaviour
                         }
                         else if (procentSansa <= 17 && !mediumzavrsen)
                         {
-                            rr = tereniMedium[Random.Range(0, tereniMedium.Length)];
+                            floor = tereniMedium[Random.Range(0, tereniMedium.Length)];
                             tempokusaj++;
                             if (tempokusaj > tereniMedium.Length)
                             {
@@ -423,7 +423,7 @@ public class SpawnerScript : MonoBehaviour
                         }
                         else if (!hardzavrsen)
                         {
-                            rr = tereniHard[Random.Range(0, tereniHard.Length)];
+                            floor = tereniHard[Random.Range(0, tereniHard.Length)];
                             tempokusaj++;
                             if (tempokusaj > tereniHard.Length)
                             {
@@ -432,7 +432,7 @@ public class SpawnerScript : MonoBehaviour
                         }
                         else
                         {
-                            rr = tereni[0];
+                            floor = tereni[0];
                             tempokusaj++;
                         }
                         if (tempokusaj > tereniHard.Length + tereni.Length + tereniMedium.Length)
@@ -440,26 +440,26 @@ public class SpawnerScript : MonoBehaviour
                             break;
                         }
                     }
-                } while (this.currentHeight + rr.heightChange < MinAndMaxHeight.x || this.currentHeight + rr.heightChange > MinAndMaxHeight.y);
+                } while (this.currentHeight + floor.heightChange < MinAndMaxHeight.x || this.currentHeight + floor.heightChange > MinAndMaxHeight.y);
             }
             else
             {
                 prvihNekolikoCounter++;
-                rr = prvihNekolikoTerena[Random.Range(0, prvihNekolikoTerena.Length)];
+                floor = prvihNekolikoTerena[Random.Range(0, prvihNekolikoTerena.Length)];
             }
 
-            currentHeight += rr.heightChange;
+            currentHeight += floor.heightChange;
 
-            if (rr.typeOfSet == FloorScript.TypeOfSet.TunnelStart)
+            if (floor.typeOfSet == FloorScript.TypeOfSet.TunnelStart)
             { startTunnel = true; }
-            if (rr.typeOfSet == FloorScript.TypeOfSet.TunnelEnd)
+            if (floor.typeOfSet == FloorScript.TypeOfSet.TunnelEnd)
             { startTunnel = false; }
 
-            rr.currentHeight = this.currentHeight;
-            newChunk = Instantiate(rr.gameObject) as GameObject;
-            pzs = PlatformerCharacter2D.activeObject.lvlSpeed - (1.32f * (PlatformerCharacter2D.activeObject.lvlSpeed - 1f));
-            newChunk.transform.localScale = new Vector3(newChunk.transform.localScale.x / pzs, newChunk.transform.localScale.y, newChunk.transform.localScale.z);
-            newChunk.transform.position = this.lastEnd.transform.position - new Vector3(newChunk.FloorScript().start.localPosition.x / pzs, newChunk.FloorScript().start.localPosition.y, newChunk.FloorScript().start.localPosition.z);
+            floor.currentHeight = this.currentHeight;
+            newChunk = Instantiate(floor.gameObject) as GameObject;
+            widthDivisor = PlatformerCharacter2D.activeObject.lvlSpeed - (1.32f * (PlatformerCharacter2D.activeObject.lvlSpeed - 1f));
+            newChunk.transform.localScale = new Vector3(newChunk.transform.localScale.x / widthDivisor, newChunk.transform.localScale.y, newChunk.transform.localScale.z);
+            newChunk.transform.position = this.lastEnd.transform.position - new Vector3(newChunk.FloorScript().start.localPosition.x / widthDivisor, newChunk.FloorScript().start.localPosition.y, newChunk.FloorScript().start.localPosition.z);
             lastEnd = newChunk.FloorScript().end;
             PopulateWithObsticles(newChunk);
         }
@@ -474,27 +474,27 @@ public class SpawnerScript : MonoBehaviour
         int bookSanchList = Random.Range(level, 100);
         List<ObsPosition> positions = new List<ObsPosition>();
 
-        ObsPosition obostlica;
+        ObsPosition obsPosition;
         foreach (GameObject jumpObs in world.FloorScript().jumpObsticlePosition)
         {
-            obostlica = new ObsPosition();
-            obostlica.tip = "jump";
-            obostlica.obsticlePosition = jumpObs;
-            positions.Add(obostlica);
+            obsPosition = new ObsPosition();
+            obsPosition.tip = "jump";
+            obsPosition.obsticlePosition = jumpObs;
+            positions.Add(obsPosition);
         }
         foreach (GameObject slideObs in world.FloorScript().slideObsticlePosition)
         {
-            obostlica = new ObsPosition();
-            obostlica.tip = "slide";
-            obostlica.obsticlePosition = slideObs;
-            positions.Add(obostlica);
+            obsPosition = new ObsPosition();
+            obsPosition.tip = "slide";
+            obsPosition.obsticlePosition = slideObs;
+            positions.Add(obsPosition);
         }
         foreach (GameObject breakObst in world.FloorScript().breakObsticlePosition)
         {
-            obostlica = new ObsPosition();
-            obostlica.tip = "break";
-            obostlica.obsticlePosition = breakObst;
-            positions.Add(obostlica);
+            obsPosition = new ObsPosition();
+            obsPosition.tip = "break";
+            obsPosition.obsticlePosition = breakObst;
+            positions.Add(obsPosition);
         }
 
         // This 25 bonus makes the first obstacle less likely; it is dropped once one is placed, so
@@ -510,29 +510,29 @@ public class SpawnerScript : MonoBehaviour
                 smanjiGlupost = 0;
                 int rand = Random.Range(0, positions.Count);
                 
-                ObsPosition lala = positions[rand];
+                ObsPosition slot = positions[rand];
                 // Each slot is removed once used, so no slot gets two obstacles.
                 positions.RemoveAt(rand);
                 
-                if (lala.tip == "jump")
+                if (slot.tip == "jump")
                 {
-                    GameObject antlija = Instantiate(jumpObsticle[Random.Range(0, jumpObsticle.Length)]) as GameObject;
+                    GameObject obstacle = Instantiate(jumpObsticle[Random.Range(0, jumpObsticle.Length)]) as GameObject;
                     // The obstacle is parented to the slot and placed at its origin so it moves
                     // and scales with the piece.
-                    antlija.transform.parent = lala.obsticlePosition.transform;
-                    antlija.transform.localPosition = Vector3.zero;
+                    obstacle.transform.parent = slot.obsticlePosition.transform;
+                    obstacle.transform.localPosition = Vector3.zero;
                 }
-                else if (lala.tip == "break")
+                else if (slot.tip == "break")
                 {
-                    GameObject antlija = Instantiate(breakObsticle[Random.Range(0, breakObsticle.Length)]) as GameObject;
-                    antlija.transform.parent = lala.obsticlePosition.transform;
-                    antlija.transform.localPosition = Vector3.zero;
+                    GameObject obstacle = Instantiate(breakObsticle[Random.Range(0, breakObsticle.Length)]) as GameObject;
+                    obstacle.transform.parent = slot.obsticlePosition.transform;
+                    obstacle.transform.localPosition = Vector3.zero;
                 }
                 else
                 {
-                    GameObject antlija = Instantiate(slideObsticle[Random.Range(0, slideObsticle.Length)]) as GameObject;
-                    antlija.transform.parent = lala.obsticlePosition.transform;
-                    antlija.transform.localPosition = Vector3.zero;
+                    GameObject obstacle = Instantiate(slideObsticle[Random.Range(0, slideObsticle.Length)]) as GameObject;
+                    obstacle.transform.parent = slot.obsticlePosition.transform;
+                    obstacle.transform.localPosition = Vector3.zero;
                 }
                 if (positions.Count <= 0)
                     break;

@@ -28,28 +28,28 @@ public class ZombieFollow : MonoBehaviour
     /// The clip name is "Zombie" plus the given suffix, played after the same delay as the
     /// movement.
     /// </summary>
-    IEnumerator  SetAnim (string po){
+    IEnumerator  SetAnim (string suffix){
         yield return new WaitForSeconds (lateInterval);
-        transform.Animator().Play ("Zombie"+po);
+        transform.Animator().Play ("Zombie"+suffix);
     }
     IEnumerator  ChangeInterval (){
-        float vl = 1.0f; yield return null;
+        float direction = 1.0f; yield return null;
         while (true) {yield return null;
-            // The offset slides toward closePosition while vl is negative, else toward
+            // The offset slides toward closePosition while direction is negative, else toward
             // farPosition, at lateIntervalSpeed units per second.
-            pomeraj = Vector3.MoveTowards (pomeraj, vl<0.0f?closePosition:farPosition, Time.deltaTime * lateIntervalSpeed);
+            pomeraj = Vector3.MoveTowards (pomeraj, direction<0.0f?closePosition:farPosition, Time.deltaTime * lateIntervalSpeed);
             // Random.Range with ints excludes 100, so only 96 to 99 flip direction, about 4% of
             // frames.
-            if (Random.Range (0, 100) > 95)      vl = -vl;
+            if (Random.Range (0, 100) > 95)      direction = -direction;
         }
     }
     public void  MovementController (Pozicija what){
         StartCoroutine("SetPosition",  what);
     }
-	IEnumerator  SetPosition (Pozicija po){
+	IEnumerator  SetPosition (Pozicija pose){
 		yield return new WaitForSeconds (lateInterval);
-		transform.position = po.pozition + pomeraj;
-		transform.rotation = po.rotation;
-		transform.SpriteRenderer().color = po.boja;
+		transform.position = pose.position + pomeraj;
+		transform.rotation = pose.rotation;
+		transform.SpriteRenderer().color = pose.boja;
 	}
 }
