@@ -237,25 +237,25 @@ public class CameraFollow : MonoBehaviour
 		// lock is released and firstAnim is set.
 		StartCoroutine ("SetXSmooth", 2.9F);
 		if (!tutorijalBool) {
-			Invoke ("funk", 5.8F);
-			Invoke ("funk1", 2.9F);
+			Invoke ("FinishIntro", 5.8F);
+			Invoke ("StartTracking", 2.9F);
 				} else {
-			Invoke ("Tutfunk", 5.8F);
-			Invoke ("Tutfunk1", 2.9F);
+			Invoke ("FinishTutorialIntro", 5.8F);
+			Invoke ("StartTutorialTracking", 2.9F);
 
 				}
       
     }
 
 
-	void Tutfunk1()
+	void StartTutorialTracking()
 	{
 		readySkipStuff = true;
 		
   
 	}
 
-	void Tutfunk()
+	void FinishTutorialIntro()
 	{
 		
 		firstAnim = true;
@@ -263,7 +263,7 @@ public class CameraFollow : MonoBehaviour
 
 	}
 
-    void funk1()
+    void StartTracking()
     {
         readySkipStuff = true;
 		
@@ -275,7 +275,7 @@ public class CameraFollow : MonoBehaviour
     /// Only the non-tutorial path re-enables the score and all inputs here; in the tutorial, inputs
     /// are unlocked one at a time by the hand animation.
     /// </summary>
-    void funk()
+    void FinishIntro()
     {
         firstAnim = true;
         yReady = true;
@@ -520,12 +520,12 @@ public class CameraFollow : MonoBehaviour
 
     }
 
-    void AnimNesto()
+    void ShowEndInterface()
     {
         GameObject.Find("Gornji interfejs").animation["Pojava interfejsa"].speed = 1f;
         GameObject.Find("Gornji interfejs").animation["Pojava interfejsa"].normalizedTime = 0f;
         GameObject.Find("Gornji interfejs").animation.Play("Pojava interfejsa");
-        Invoke("AnimNesto2", 0.5f);
+        Invoke("ShowLowerInterface", 0.5f);
 
         using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         {
@@ -538,7 +538,7 @@ public class CameraFollow : MonoBehaviour
 
     }
 
-    void AnimNesto2()
+    void ShowLowerInterface()
     {
         GameObject.Find("Donji interfejs").animation.Play();
     }
@@ -559,7 +559,7 @@ public class CameraFollow : MonoBehaviour
                 EndOfGame(null, null);
             }
             StartCoroutine("AnimateEndCamera");
-            Invoke("AnimNesto", 1.5f);
+            Invoke("ShowEndInterface", 1.5f);
         }
        
 

@@ -44,9 +44,9 @@ public class DisableCameraScript : MonoBehaviour
     int shouldSkip = 5;
 
     /// <summary>
-    /// Despite its name, this fades the story music out, by 0.02 per frame down to 0.
+    /// Fades the story music out, by 0.02 per frame down to 0.
     /// </summary>
-    IEnumerator FadeInMusicStory()
+    IEnumerator FadeOutStoryMusic()
     {
         AudioSource muzika = GameObject.Find("storyTextMusic").audio;
         while (muzika.volume > 0)
@@ -86,7 +86,7 @@ public class DisableCameraScript : MonoBehaviour
         if (!CameraFollow.firstAnim)
         {
             GameObject.Find("SkipText").renderer.enabled = true;
-            Invoke("dd", 0.1f);
+            Invoke("HideMainCamera", 0.1f);
             animation.Play();
             shouldSkip = pricaText.Length;
             storyText = GameObject.Find("pricaText").TextMesh();
@@ -124,7 +124,7 @@ public class DisableCameraScript : MonoBehaviour
         }
     }
 
-    void dd()
+    void HideMainCamera()
     {
         Camera.main.enabled = false;
         GameObject.Find("KARAKTER").Animator().Play("New State");
@@ -148,7 +148,7 @@ public class DisableCameraScript : MonoBehaviour
         stopThis = true;
         if (SoundManager.musicOn)
         {
-            StartCoroutine("FadeInMusicStory");
+            StartCoroutine("FadeOutStoryMusic");
             GameObject.Find("firstAnimationMusic").audio.Play();
             Debug.Log("5.7##");
             StartCoroutine("DoStart");

@@ -352,7 +352,7 @@ public class MainMenuScript : MonoBehaviour
     }
 	void Awake () 
     {
-        // The volume set in the scene is saved as the target for FadeOutMusic before it is set to
+        // The volume set in the scene is saved as the target for FadeInMusic before it is set to
         // 0 below.
         muzVol = GameObject.Find("MenuMusic").audio.volume;
        
@@ -404,11 +404,11 @@ public class MainMenuScript : MonoBehaviour
         GameObject.Find("DownRight").transform.position = new Vector3(transform.position.x + camera.orthographicSize * camera.aspect, transform.position.y - camera.orthographicSize, 0);
         GameObject.Find("DownLeft").transform.position = new Vector3(transform.position.x - camera.orthographicSize * camera.aspect, transform.position.y - camera.orthographicSize, -6);
 
-        // Music starts silent and is faded up to muzVol by FadeOutMusic.
+        // Music starts silent and is faded up to muzVol by FadeInMusic.
         if (SoundManager.musicOn)
         {
             GameObject.Find("MenuMusic").audio.volume = 0;
-            StartCoroutine("FadeOutMusic");
+            StartCoroutine("FadeInMusic");
             GameObject.Find("MenuMusic").audio.Play();
         }
 
@@ -572,7 +572,7 @@ public class MainMenuScript : MonoBehaviour
                 }
                 // The 0.6 s delay lets the closing transition play before the exit ad is called.
                 Invoke("QuitGame", 0.6f);
-                StartCoroutine("FadeInMusic");
+                StartCoroutine("FadeOutMusic");
             }
         }
         if (Input.GetMouseButtonDown(0))
@@ -660,7 +660,7 @@ public class MainMenuScript : MonoBehaviour
                             GameObject.Find("ClickSound").audio.Play();
                         }
                         Invoke("QuitGame", 0.6f);
-                        StartCoroutine("FadeInMusic");
+                        StartCoroutine("FadeOutMusic");
                     }
                 }
                 if (what == "Tutorial")
@@ -691,7 +691,7 @@ public class MainMenuScript : MonoBehaviour
                             // A 1 s delay lets the transition and the music fade finish before the
                             // level loads.
                             Invoke("StartGame", 1);
-                            StartCoroutine("FadeInMusic");
+                            StartCoroutine("FadeOutMusic");
                         }
                     }
                     else if (FB.IsLoggedIn && !GameObject.Find("Highscore").collider.enabled)
@@ -722,7 +722,7 @@ public class MainMenuScript : MonoBehaviour
                             GameObject.Find("Ekran se pali").animation["Ekran se pali"].normalizedTime = 0;
                             GameObject.Find("Ekran se pali").animation.Play("Ekran se pali");
                             Invoke("StartGame", 1);
-                            StartCoroutine("FadeInMusic");
+                            StartCoroutine("FadeOutMusic");
                         }
                     }
                     else if (FB.IsLoggedIn && !GameObject.Find("Highscore").collider.enabled)
@@ -1633,10 +1633,9 @@ public class MainMenuScript : MonoBehaviour
     private string currentTypeSelection = "Interfejs_22";
 
     /// <summary>
-    /// Despite its name, this fades the music down by 0.02 per frame. It runs during exit and scene
-    /// change.
+    /// Fades the music down by 0.02 per frame. It runs during exit and scene change.
     /// </summary>
-    private IEnumerator FadeInMusic()
+    private IEnumerator FadeOutMusic()
     {
         AudioSource muzika = GameObject.Find("MenuMusic").audio;
         while (muzika.volume > 0)
@@ -1653,7 +1652,7 @@ public class MainMenuScript : MonoBehaviour
     /// Fades the music up by 0.005 every third frame until it reaches muzVol. Example: a target of
     /// 0.6 takes 120 steps, about 360 frames.
     /// </summary>
-    private IEnumerator FadeOutMusic()
+    private IEnumerator FadeInMusic()
     {
         AudioSource muzika = GameObject.Find("MenuMusic").audio;
         while (muzika.volume < muzVol)

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class PlatformerCharacter2D : MonoBehaviour
 {
-    public static int randomZombie = 0;
+    public static int zombieSoundStreak = 0;
 
     [SerializeField] private LayerMask whatIsGround;                  // A mask determining what is ground to the character
 
@@ -25,7 +25,7 @@ public class PlatformerCharacter2D : MonoBehaviour
     bool airKick;
     float angleDifference;
 
-    public static int perZombie = 1;
+    public static int lastZombieSound = 1;
 
     private ParticleSystem landParticle, jumpParticle, jump2Particle,
         runParticle, jumpParticleParts, kickParticle, kickParticleLong, slideParticle,

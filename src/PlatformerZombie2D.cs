@@ -87,41 +87,41 @@ public class PlatformerZombie2D : MonoBehaviour
 				playOnce = false;
 				int randomNumb = Random.Range(0,100);
 				if(randomNumb<50){
-					// perZombie remembers the last clip and randomZombie the run length; both are
-					// statics shared by all zombies.
-					if(PlatformerCharacter2D.perZombie==1){ 
-						PlatformerCharacter2D.randomZombie+=1;
-						PlatformerCharacter2D.perZombie=1;
+					// lastZombieSound remembers the last clip and zombieSoundStreak the run length; both
+					// are statics shared by all zombies.
+					if(PlatformerCharacter2D.lastZombieSound==1){ 
+						PlatformerCharacter2D.zombieSoundStreak+=1;
+						PlatformerCharacter2D.lastZombieSound=1;
 					}else{ 
-						PlatformerCharacter2D.randomZombie=1; 
-						PlatformerCharacter2D.perZombie = 1;
+						PlatformerCharacter2D.zombieSoundStreak=1; 
+						PlatformerCharacter2D.lastZombieSound = 1;
 					} 
-					if(PlatformerCharacter2D.randomZombie<=2){
+					if(PlatformerCharacter2D.zombieSoundStreak<=2){
 						GameObject.Find("playerHitZombieSound1").audio.pitch = Random.Range(0.9f,1.1f);
 						GameObject.Find("playerHitZombieSound1").audio.Play();
 						
 					}else{
-						PlatformerCharacter2D.perZombie = 2;
-						PlatformerCharacter2D.randomZombie = 1;
+						PlatformerCharacter2D.lastZombieSound = 2;
+						PlatformerCharacter2D.zombieSoundStreak = 1;
 						GameObject.Find("playerHitZombieSound2").audio.pitch = Random.Range(0.9f,1.1f);
 						GameObject.Find("playerHitZombieSound2").audio.Play();
 						
 					}
 				}else{
-					if(PlatformerCharacter2D.perZombie==2){ 
-						PlatformerCharacter2D.randomZombie+=1;
-						PlatformerCharacter2D.perZombie=2;
+					if(PlatformerCharacter2D.lastZombieSound==2){ 
+						PlatformerCharacter2D.zombieSoundStreak+=1;
+						PlatformerCharacter2D.lastZombieSound=2;
 					}else{ 
-						PlatformerCharacter2D.randomZombie=1; 
-						PlatformerCharacter2D.perZombie = 2;
+						PlatformerCharacter2D.zombieSoundStreak=1; 
+						PlatformerCharacter2D.lastZombieSound = 2;
 					}
-					if(PlatformerCharacter2D.randomZombie<=2){
+					if(PlatformerCharacter2D.zombieSoundStreak<=2){
 						GameObject.Find("playerHitZombieSound2").audio.pitch = Random.Range(0.9f,1.1f);
 						GameObject.Find("playerHitZombieSound2").audio.Play();
 						
 					}else{
-						PlatformerCharacter2D.perZombie = 1;
-						PlatformerCharacter2D.randomZombie = 1;
+						PlatformerCharacter2D.lastZombieSound = 1;
+						PlatformerCharacter2D.zombieSoundStreak = 1;
 						GameObject.Find("playerHitZombieSound1").audio.pitch = Random.Range(0.9f,1.1f);
 						GameObject.Find("playerHitZombieSound1").audio.Play();
 						

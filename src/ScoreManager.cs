@@ -178,7 +178,7 @@ public class ScoreManager : MonoBehaviour {
 	
 	void EndOfGame(object sender, System.EventArgs d){
 
-		ServerManager.activeObject.UpdateProgressFunk(currentScore);
+		ServerManager.activeObject.UpdateProgress(currentScore);
 	}
 	
 	void DeactivateFriendScore(){

@@ -879,7 +879,7 @@ public class ServerManager : MonoBehaviour {
 
     }
 
-	public void UpdateProgressFunk(int highScore) {
+	public void UpdateProgress(int highScore) {
         
 		if (FB.IsLoggedIn) {
 			

@@ -94,19 +94,19 @@ public class SlowerScript : ObsticleScript {
                 {
                     // Same sound as last time: count the streak; otherwise start a new streak of
                     // 1.
-                    if (PlatformerCharacter2D.perZombie == 1)
+                    if (PlatformerCharacter2D.lastZombieSound == 1)
                     {
-                        PlatformerCharacter2D.randomZombie++;
-                        PlatformerCharacter2D.perZombie = 1;
+                        PlatformerCharacter2D.zombieSoundStreak++;
+                        PlatformerCharacter2D.lastZombieSound = 1;
                     }
                     else
                     {
-                        PlatformerCharacter2D.randomZombie = 1;
-                        PlatformerCharacter2D.perZombie = 1;
+                        PlatformerCharacter2D.zombieSoundStreak = 1;
+                        PlatformerCharacter2D.lastZombieSound = 1;
                     }
 
                     // On the third repeat the streak resets and the other sound is chosen instead.
-                    if (PlatformerCharacter2D.randomZombie <= 2)
+                    if (PlatformerCharacter2D.zombieSoundStreak <= 2)
                     {
                         // A random pitch between 0.9 and 1.1 keeps repeated hits from sounding
                         // identical.
@@ -115,34 +115,34 @@ public class SlowerScript : ObsticleScript {
                     }
                     else
                     {
-                        PlatformerCharacter2D.perZombie = 2;
-                        PlatformerCharacter2D.randomZombie = 1;
+                        PlatformerCharacter2D.lastZombieSound = 2;
+                        PlatformerCharacter2D.zombieSoundStreak = 1;
                         GameObject.Find("playerHitZombieSound2").audio.pitch = Random.Range(0.9f, 1.1f);
                         GameObject.Find("playerHitZombieSound2").audio.Play();
                     }
                 }
                 else
                 {
-                    if (PlatformerCharacter2D.perZombie == 2)
+                    if (PlatformerCharacter2D.lastZombieSound == 2)
                     {
-                        PlatformerCharacter2D.randomZombie++;
-                        PlatformerCharacter2D.perZombie = 2;
+                        PlatformerCharacter2D.zombieSoundStreak++;
+                        PlatformerCharacter2D.lastZombieSound = 2;
                     }
                     else
                     {
-                        PlatformerCharacter2D.randomZombie = 1;
-                        PlatformerCharacter2D.perZombie = 2;
+                        PlatformerCharacter2D.zombieSoundStreak = 1;
+                        PlatformerCharacter2D.lastZombieSound = 2;
                     }
 
-                    if (PlatformerCharacter2D.randomZombie <= 2)
+                    if (PlatformerCharacter2D.zombieSoundStreak <= 2)
                     {
                         GameObject.Find("playerHitZombieSound2").audio.pitch = Random.Range(0.9f, 1.1f);
                         GameObject.Find("playerHitZombieSound2").audio.Play();
                     }
                     else
                     {
-                        PlatformerCharacter2D.perZombie = 1;
-                        PlatformerCharacter2D.randomZombie = 1;
+                        PlatformerCharacter2D.lastZombieSound = 1;
+                        PlatformerCharacter2D.zombieSoundStreak = 1;
                         GameObject.Find("playerHitZombieSound1").audio.pitch = Random.Range(0.9f, 1.1f);
                         GameObject.Find("playerHitZombieSound1").audio.Play();
                     }

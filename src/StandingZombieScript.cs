@@ -94,52 +94,52 @@ public class StandingZombieScript : ObsticleScript {
             int rand = Random.Range(0, 100);
             if (rand < 50)
             {
-                if (PlatformerCharacter2D.perZombie == 1)
+                if (PlatformerCharacter2D.lastZombieSound == 1)
                 {
-                    PlatformerCharacter2D.randomZombie++;
-                    PlatformerCharacter2D.perZombie = 1;
+                    PlatformerCharacter2D.zombieSoundStreak++;
+                    PlatformerCharacter2D.lastZombieSound = 1;
                 }
                 else
                 {
-                    PlatformerCharacter2D.randomZombie = 1;
-                    PlatformerCharacter2D.perZombie = 1;
+                    PlatformerCharacter2D.zombieSoundStreak = 1;
+                    PlatformerCharacter2D.lastZombieSound = 1;
                 }
 
-                if (PlatformerCharacter2D.randomZombie <= 2)
+                if (PlatformerCharacter2D.zombieSoundStreak <= 2)
                 {
                     GameObject.Find("playerHitZombieSound1").audio.pitch = Random.Range(0.9f, 1.1f);
                     GameObject.Find("playerHitZombieSound1").audio.Play();
                 }
                 else
                 {
-                    PlatformerCharacter2D.perZombie = 2;
-                    PlatformerCharacter2D.randomZombie = 1;
+                    PlatformerCharacter2D.lastZombieSound = 2;
+                    PlatformerCharacter2D.zombieSoundStreak = 1;
                     GameObject.Find("playerHitZombieSound2").audio.pitch = Random.Range(0.9f, 1.1f);
                     GameObject.Find("playerHitZombieSound2").audio.Play();
                 }
             }
             else
             {
-                if (PlatformerCharacter2D.perZombie == 2)
+                if (PlatformerCharacter2D.lastZombieSound == 2)
                 {
-                    PlatformerCharacter2D.randomZombie++;
-                    PlatformerCharacter2D.perZombie = 2;
+                    PlatformerCharacter2D.zombieSoundStreak++;
+                    PlatformerCharacter2D.lastZombieSound = 2;
                 }
                 else
                 {
-                    PlatformerCharacter2D.randomZombie = 1;
-                    PlatformerCharacter2D.perZombie = 2;
+                    PlatformerCharacter2D.zombieSoundStreak = 1;
+                    PlatformerCharacter2D.lastZombieSound = 2;
                 }
 
-                if (PlatformerCharacter2D.randomZombie <= 2)
+                if (PlatformerCharacter2D.zombieSoundStreak <= 2)
                 {
                     GameObject.Find("playerHitZombieSound2").audio.pitch = Random.Range(0.9f, 1.1f);
                     GameObject.Find("playerHitZombieSound2").audio.Play();
                 }
                 else
                 {
-                    PlatformerCharacter2D.perZombie = 1;
-                    PlatformerCharacter2D.randomZombie = 1;
+                    PlatformerCharacter2D.lastZombieSound = 1;
+                    PlatformerCharacter2D.zombieSoundStreak = 1;
                     GameObject.Find("playerHitZombieSound1").audio.pitch = Random.Range(0.9f, 1.1f);
                     GameObject.Find("playerHitZombieSound1").audio.Play();
                 }

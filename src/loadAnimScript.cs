@@ -7,10 +7,10 @@ public class loadAnimScript : MonoBehaviour
 	void  Start (){
 		// Steps the dots every 0.61 seconds after a 0.3 second delay, cycling empty, one, two,
 		// three.
-		InvokeRepeating ("Funk", 0.3f , 0.61f);
+		InvokeRepeating ("StepDots", 0.3f , 0.61f);
 	}
 
-	void Funk(){
+	void StepDots(){
 		if(txt == string.Empty){
 			txt = ".";
 		}

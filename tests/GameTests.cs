@@ -272,15 +272,15 @@ public class GameTests : HostTest
     public void ProgressAddsTotalsWhenSignedInAndKeepsOnlyBeatenBests()
     {
         Start();
-        ServerManager.activeObject.UpdateProgressFunk(50);
-        ServerManager.activeObject.UpdateProgressFunk(20);
+        ServerManager.activeObject.UpdateProgress(50);
+        ServerManager.activeObject.UpdateProgress(20);
         Assert.Equal(50, (int)Prefs["highScore"]);
         Assert.Equal(70, (int)Prefs["total"]);
 
         Seed(1);
         SignInAs("101 User 1");
         Start("click FBLogin", "wait 2");
-        ServerManager.activeObject.UpdateProgressFunk(70);
+        ServerManager.activeObject.UpdateProgress(70);
         Run("wait 0.5");
         var store = Store;
         Assert.Equal(100, (int)Row(store, "HighScoreAllTime", "101")["score"]);
