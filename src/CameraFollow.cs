@@ -429,7 +429,7 @@ public class CameraFollow : MonoBehaviour
         sky.transform.parent = transform;
         // Runs for 1.7 s, moving right with a step that starts at 0.03 units per frame and grows
         // by 0.6 per second.
-        while ((startTime + 1.7f) > Time.time)
+        while ((startTime + waitTime) > Time.time)
         {
             targetX = Mathf.MoveTowards(transform.position.x, transform.position.x + 10f, speed);
             Vector3 newPosition = new Vector3(targetX, transform.position.y, transform.position.z);

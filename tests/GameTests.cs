@@ -1,4 +1,4 @@
-// The run's jobs through the host's GameScene, reached from the menu, and the rules they rest on.
+// A run through the host's GameScene, reached from the menu, and the rules it rests on.
 using System.Text.Json.Nodes;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The menu's jobs through the host's Menu scene and commands, and the rules they rest on.
+// The menu through the host's Menu scene and commands, and the rules it rests on.
 using System.Text.Json.Nodes;
 using UnityEngine;
 
