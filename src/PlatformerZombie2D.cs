@@ -137,8 +137,8 @@ public class PlatformerZombie2D : MonoBehaviour
 		// Velocity is cleared before and after disabling the colliders so dieForce always starts
 		// from rest.
 		rigidbody2D.velocity = Vector2.zero;
-		((BoxCollider2D)gameObject.GetComponent(typeof(BoxCollider2D))).enabled = false;
-		((CircleCollider2D)gameObject.GetComponent(typeof(CircleCollider2D))).enabled = false;
+		gameObject.GetComponent<BoxCollider2D>().enabled = false;
+		gameObject.GetComponent<CircleCollider2D>().enabled = false;
 		anim.SetBool("Die",true);
 		rigidbody2D.velocity = Vector2.zero;
 		rigidbody2D.AddForce(dieForce);
@@ -164,11 +164,11 @@ public class PlatformerZombie2D : MonoBehaviour
 	void SlowDown(SlowEffects effects){
 		// While a kick is running the obstacle dies instead of slowing the player.
 		if(kickTemp<=0){
-			float lerpRatio =effects.slowDuration;
+			float delayTime =effects.slowDuration;
 			// Multiplied, so overlapping hits stack: two hits of 0.1 give 0.01.
 			movementEffect*= effects.slowDownStrength;
 			// Passes the strength; ResetEffect divides it back out.
-			StartCoroutine(ResetEffect(effects.slowDownStrength, lerpRatio));
+			StartCoroutine(ResetEffect(effects.slowDownStrength, delayTime));
 			anim.SetBool("Staggering",true);
 			
 			GameObject.Find("ZombieChasersControler").transform.SendMessage("ReleaseTheZombies");
@@ -278,9 +278,9 @@ public class PlatformerZombie2D : MonoBehaviour
 	}
 
 	public void SendAnimationStartToZombie (string name){
-		foreach(ZombieFollow zl in zombieCharacters)
+		foreach(ZombieFollow zombie in zombieCharacters)
 		{
-			zl.AnimationController(name);
+			zombie.AnimationController(name);
 		}
 	}
 	

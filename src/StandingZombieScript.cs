@@ -24,7 +24,7 @@ public class StandingZombieScript : ObsticleScript {
         player = GameObject.Find("KARAKTER").transform;
         // Bounds are taken once from the box collider in world space, so the zombie must not move
         // after Awake.
-        myBounds = new Bounds((Vector2)transform.GetComponent<BoxCollider2D>().center, (Vector2)transform.GetComponent<BoxCollider2D>().size);
+        myBounds = new Bounds(transform.GetComponent<BoxCollider2D>().center, transform.GetComponent<BoxCollider2D>().size);
         myBounds.center += transform.position;
         // Depth is widened by 2 on each side so the 2D boxes overlap regardless of z.
         myBounds.extents += Vector3.forward * 2f;
