@@ -119,7 +119,9 @@ namespace Parse
         {
             Dictionary<string, object> snapshot;
             lock (values) snapshot = new Dictionary<string, object>(values);
-            return Task.Run(() => { ObjectId = ParseStore.Save(ClassName, ObjectId, snapshot); });
+            // Written before it returns, so saves of one object land in the order they were made.
+            try { ObjectId = ParseStore.Save(ClassName, ObjectId, snapshot); return Task.CompletedTask; }
+            catch (Exception e) { return Task.FromException(e); }
         }
 
         public static ParseQuery<ParseObject> GetQuery(string className) => new ParseQuery<ParseObject>(className);
