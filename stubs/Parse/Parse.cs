@@ -117,10 +117,8 @@ namespace Parse
 
         public Task SaveAsync()
         {
-            Dictionary<string, object> snapshot;
-            lock (values) snapshot = new Dictionary<string, object>(values);
             // Written before it returns, so saves of one object land in the order they were made.
-            try { ObjectId = ParseStore.Save(ClassName, ObjectId, snapshot); return Task.CompletedTask; }
+            try { lock (values) ObjectId = ParseStore.Save(ClassName, ObjectId, values); return Task.CompletedTask; }
             catch (Exception e) { return Task.FromException(e); }
         }
 
